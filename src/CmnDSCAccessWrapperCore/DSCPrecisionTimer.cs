@@ -1,0 +1,84 @@
+namespace CmnDSValueAccessCore
+{
+    using System;
+
+    public partial class CPrecisionTimer
+    {
+        public DateTime TicksToDateTime(long ticks)
+        {
+            return new DateTime(ticks);
+        }
+
+        public double TicksToSeconds(long ticks)
+        {
+            TimeSpan span = new TimeSpan(ticks);
+            return span.TotalSeconds;
+        }
+
+        public long SecondsToTicks(double seconds)
+        {
+            TimeSpan span = TimeSpan.FromSeconds(seconds);
+            return span.Ticks;
+        }
+
+        public long NowHighResTicks()
+        {
+            return query() + offsetTicks;
+        }
+
+        public double NowHighResSeconds()
+        {
+            return new TimeSpan(query() + offsetTicks).TotalSeconds;
+        }
+
+        public long NowLowResTicks()
+        {
+            DateTime now = DateTime.Now;
+            return now.Ticks;
+        }
+
+        public double NowLowResSeconds()
+        {
+            DateTime now = DateTime.Now;
+            TimeSpan span = new TimeSpan(now.Ticks);
+            return span.TotalSeconds;
+        }
+
+        public string toString()
+        {
+            return ("" + "PreciseTime : { \n" + "     OffsetStart   = " + offsetSec + " [sec] \n" + "     OffsetDiff    = " + (this.NowLowResSeconds() - new TimeSpan(query()).TotalSeconds - offsetSec) + " [sec] \n" + "}");
+        }
+
+        private double calcOffsetSeconds()
+        {
+            return (this.NowLowResSeconds() - new TimeSpan(query()).TotalSeconds);
+        }
+
+        private long calcOffsetTicks()
+        {
+            return (this.NowLowResTicks() - query());
+        }
+
+        private long PerfCounterTick2DateTimeTick(long swTick)
+        {
+            if ((f1 != 0L) && !isLowRes)
+            {
+                long num = swTick / f1;
+                if (f2 != 0L)
+                {
+                    long num2 = (swTick / f2) / 1000L;
+                    num -= num2;
+                }
+                return num;
+            }
+            return -1L;
+        }
+
+        private static long f1 = 0L;
+        private static long f2 = 0L;
+        private static bool isInit = false;
+        private static bool isLowRes = false;
+        private static double offsetSec = 0.0;
+        private static long offsetTicks = 0L;
+    }
+}

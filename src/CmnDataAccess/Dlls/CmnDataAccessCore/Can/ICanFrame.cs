@@ -1,0 +1,9 @@
+namespace CmnDSValueAccessCore
+{
+	public interface ICanFrame : IBusFrame
+	{
+		void DeepCopyFrom(ICanFrame aBusFrame);
+
+		eCanBusStatus CANBusStatus { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace CmnDSValueAccessCore
+{
+	public interface IBusNavNotification
+	{
+		void InternalErrorOccured();
+
+		void ReplayFinished();
+	}
+}

@@ -1,0 +1,10 @@
+namespace CmnDSValueAccessCore
+{
+    public enum eBusType
+    {
+        None = 0,
+        CAN = 1,
+        LIN = 2,
+        FLX = 3,
+    }
+}
