@@ -1,5 +1,4 @@
 using System;
-using torneTec.Xil.Calibration.Generic;
 
 namespace CmnDSValueAccessCore
 {

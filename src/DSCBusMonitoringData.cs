@@ -3,7 +3,6 @@ namespace CmnDSValueAccessCore
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using torneTec.Xil.Calibration.Generic;
 
 
     #region CmnDSBusMonitoringData

@@ -1,4 +1,3 @@
-using torneTec.CommonInterfaces.IMonitoringData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -273,7 +272,7 @@ namespace CmnDSValueAccessCore
             switch (busType)
             {
                 case eBusType.CAN:
-                    IFrame frame = new DSCCanFrame(8);
+                    ICanFrame frame = new DSCCanFrame(8);
                     break;
 
                 case eBusType.LIN:

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using torneTec.Common.DataTypes;
-using torneTec.CommonInterfaces.IMonitoringData;
 
 namespace CmnDSValueAccessCore
 {
@@ -79,6 +78,20 @@ namespace CmnDSValueAccessCore
             if (isSupportedType(aDSType))
             {
                 m_eType = aDSType;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Sets the pointer type that belongs to a supported base type.
+        /// </summary>
+        /// <param name="aDSType">Input base type.</param>
+        virtual public bool setPtrTypeFromBaseType(BaseType aDSType)
+        {
+            if (isSupportedBaseType(aDSType))
+            {
+                m_eType = baseToPtr(aDSType);
                 return true;
             }
             return false;

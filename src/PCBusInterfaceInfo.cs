@@ -1,5 +1,4 @@
 using System;
-using torneTec.CommonInterfaces.IMonitoringData;
 
 namespace CmnDSValueAccessCore
 {

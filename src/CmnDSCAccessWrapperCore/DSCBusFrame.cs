@@ -1,6 +1,5 @@
 namespace CmnDSValueAccessCore
 {
-    using CmnBaseInterfaces;
     using System;
     using System.Collections.Generic;
     using System.Runtime.InteropServices;

@@ -1,6 +1,5 @@
 namespace CmnDSValueAccessCore
 {
-    using CmnBaseInterfaces;
 
     public class DSCBusFrameFilter : IBusFrameFilter
     {

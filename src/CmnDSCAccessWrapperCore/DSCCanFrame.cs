@@ -1,6 +1,5 @@
 namespace CmnDSValueAccessCore
 {
-    using CmnBaseInterfaces;
     using System.Runtime.InteropServices;
 
     public class DSCCanFrame : DSCBusFrame, ICanFrame

@@ -1,9 +1,28 @@
 namespace CmnDSValueAccessCore
 {
     using System;
+    using System.Diagnostics;
 
     public partial class CPrecisionTimer
     {
+        public CPrecisionTimer()
+        {
+            if (!isInit)
+            {
+                // Stopwatch ticks per DateTime tick (f1) and the correction for the remainder (f2)
+                f1 = Stopwatch.Frequency / TimeSpan.TicksPerSecond;
+                long rest = Stopwatch.Frequency - (f1 * TimeSpan.TicksPerSecond);
+                if (0L != rest)
+                {
+                    f2 = (f1 * Stopwatch.Frequency) / (1000L * rest);
+                }
+                isLowRes = (!Stopwatch.IsHighResolution) || (0L == f1);
+                offsetTicks = calcOffsetTicks();
+                offsetSec = calcOffsetSeconds();
+                isInit = true;
+            }
+        }
+
         public DateTime TicksToDateTime(long ticks)
         {
             return new DateTime(ticks);
@@ -57,6 +76,15 @@ namespace CmnDSValueAccessCore
         private long calcOffsetTicks()
         {
             return (this.NowLowResTicks() - query());
+        }
+
+        private long query()
+        {
+            if (isLowRes)
+            {
+                return this.NowLowResTicks();
+            }
+            return PerfCounterTick2DateTimeTick(Stopwatch.GetTimestamp());
         }
 
         private long PerfCounterTick2DateTimeTick(long swTick)

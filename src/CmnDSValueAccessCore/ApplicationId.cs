@@ -188,5 +188,17 @@ namespace CmnDSValueAccessCore
             return Retval;
         }
 
+        private unsafe int marshalStringToLPWSTR(String sManagedString, char* pWChar, int size)
+        {
+            int Retval = 0;
+            if ((null != sManagedString) && (0 != (long)pWChar) && (size > sManagedString.Length))
+            {
+                sManagedString.AsSpan().CopyTo(new Span<char>(pWChar, size));
+                pWChar[sManagedString.Length] = '\0';
+                Retval = 1;
+            }
+            return Retval;
+        }
+
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using torneTec.Router.Interop.DTA;
-using CCPBaseInterfaces;
-using CommonBaseInterfaces;
 using System.Collections.Generic;
 
 namespace CmnDSValueAccessCore

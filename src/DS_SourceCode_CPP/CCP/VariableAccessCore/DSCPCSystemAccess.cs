@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CmnDSBaseInterfaces; 
+using CmnDSBaseInterfaces = CmnDSValueAccessCore;
 
 namespace CmnDSValueAccessCore
 {
