@@ -25,6 +25,11 @@ namespace CmnDSValueAccessCore
             this.reset();
         }
 
+        ~MMSleeper()
+        {
+            this.Dispose(false);
+        }
+
         public void kill()
         {
             Monitor.Enter(this.m_myLock);

@@ -34,5 +34,15 @@ namespace CmnDSValueAccessCore
             }
             return num3;
         }
+
+        public static unsafe void stringToChars(string sManagedString, sbyte* pCharC, int size)
+        {
+            int i = 0;
+            for (; (i < sManagedString.Length) && (i < size - 1); i++)
+            {
+                pCharC[i] = (sbyte)sManagedString[i];
+            }
+            pCharC[i] = 0;
+        }
     }
 }

@@ -249,7 +249,7 @@ namespace CmnDSValueAccessCore
 			m_ReplayThreadOn = true;
 			m_ReplayThread = new Thread(thread_func);
 			m_ReplayThread.Name = "Replay";
-			m_ReplayThread.SetApartmentState(ApartmentState.STA);
+			m_ReplayThread.TrySetApartmentState(ApartmentState.STA);
 			m_ReplayThread.Start(this);
 
 			return true;
@@ -331,7 +331,7 @@ namespace CmnDSValueAccessCore
 			m_MonitorThreadOn = true;
 			m_MonitorThread = new Thread(thread_func);
 			m_MonitorThread.Name = "Monitor";
-			m_MonitorThread.SetApartmentState(ApartmentState.STA);
+			m_MonitorThread.TrySetApartmentState(ApartmentState.STA);
 			m_MonitorThread.Start(this);
 
 			return true;
@@ -372,7 +372,7 @@ namespace CmnDSValueAccessCore
 		{
 			Thread t = new Thread(finished_thread);
 			t.Name = "finished_thread";
-			t.SetApartmentState(ApartmentState.STA);
+			t.TrySetApartmentState(ApartmentState.STA);
 			t.Start(code);
 		}
 
@@ -461,7 +461,7 @@ namespace CmnDSValueAccessCore
 						uint rxcounter = 0;
 
 						uint ulReceived_items = 0;
-						ICanFrame[] framesRx = me.canRx(out ulReceived_items);
+						ICanFrame[] framesRx = me.canRx(ref ulReceived_items);
 
 						for (uint idx=0; idx<ulReceived_items; idx++)
 						{
