@@ -109,7 +109,7 @@ public static unsafe class DCICanDriver
 
     public static uint RegisterInterface(DSTEnumCanIfTypeTag ifType, uint serialNumber, byte controllerIndex, uint* handle)
     {
-        return Result(Bus.Register((uint)ifType, serialNumber.ToString(), controllerIndex, handle));
+        return Result(Bus.Register(i => Bus.TypeOf(i.Vendor, i.Name) == (uint)ifType && i.Serial == serialNumber.ToString(), controllerIndex, handle));
     }
 
     public static uint UnRegisterInterface(uint handle)

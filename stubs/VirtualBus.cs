@@ -2,6 +2,7 @@
 // stand-ins run on. A test or example plugs interfaces in (vendor, interface name, serial, controllers);
 // a channel is one registered controller of a plugged-in interface; a frame sent on a channel reaches
 // the other active channels of the same interface, and a frame of another node reaches all of them.
+using System;
 using System.Collections.Generic;
 
 public class VirtualBusInterface
@@ -66,11 +67,12 @@ public unsafe class VirtualBus<TFrame> where TFrame : unmanaged
         }
     }
 
-    public bool Register(uint type, string serial, uint controller, uint* handle)
+    /// <summary>Registers a controller of the first plugged-in interface that matches.</summary>
+    public bool Register(Predicate<VirtualBusInterface> match, uint controller, uint* handle)
     {
         lock (m_lock)
         {
-            VirtualBusInterface found = m_interfaces.Find(i => TypeOf(i.Vendor, i.Name) == type && i.Serial == serial && controller < i.Controllers);
+            VirtualBusInterface found = m_interfaces.Find(i => match(i) && controller < i.Controllers);
             if (null == found)
             {
                 return false;
