@@ -197,7 +197,7 @@ namespace CmnDSValueAccessCore
             m_MonitorThreadOn = true;
             m_MonitorThread = new Thread(thread_func);
             m_MonitorThread.Name = "Monitor";
-            m_MonitorThread.SetApartmentState(ApartmentState.STA);
+            m_MonitorThread.TrySetApartmentState(ApartmentState.STA);
             m_MonitorThread.Start(this);
 
             return true;

@@ -194,7 +194,7 @@ namespace CmnDSValueAccessCore
             m_MonitorThread = new System.Threading.Thread(
                 new System.Threading.ParameterizedThreadStart(thread_func));
             m_MonitorThread.Name = "Monitor";
-            m_MonitorThread.SetApartmentState(System.Threading.ApartmentState.STA);
+            m_MonitorThread.TrySetApartmentState(System.Threading.ApartmentState.STA);
             m_MonitorThread.Start(this);
             return true;
         }
