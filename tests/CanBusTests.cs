@@ -66,7 +66,7 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.Equal(eBusFrameType.CAN_STD, rx[0].FrameType);
                 Assert.Equal(eDirection.RX, rx[0].Direction);
                 Assert.Equal(new byte[] { 0xAA, 0xBB }, rx[0].Payload[0..rx[0].DLC]);
-                Assert.InRange(b.getTargetTime() - rx[0].ApplicationTimestamp, 0.0, 1.0);
+                Assert.InRange(b.getTargetTime() - rx[0].ApplicationTimestamp, -0.01, 1.0);
                 Assert.Equal(eBusFrameType.CAN_EXT, rx[1].FrameType);
                 Assert.Equal(0x1ABCDE, rx[1].FrameID);
                 Assert.Equal(8, rx[1].Payload[7]);

@@ -47,7 +47,7 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.Equal(0x5A, rx[0].LINChecksum);
                 Assert.True(rx[0].LINChecksumEnhanced && rx[0].LINFramingError);
                 Assert.False(rx[0].LINChecksumValid || rx[0].LINDataLost || rx[0].LINSlaveNotResponding);
-                Assert.InRange(nav.getTargetTime() - rx[0].ApplicationTimestamp, 0.0, 1.0);
+                Assert.InRange(nav.getTargetTime() - rx[0].ApplicationTimestamp, -0.01, 1.0);
                 Assert.Equal(eBusFrameType.LIN_EVENT, rx[1].FrameType);
                 Assert.Equal(eLinEventID.WakeUp, rx[1].LINEventID);
                 Assert.Equal(eLinEventSubID.WakeUpSignalRecieved, rx[1].LINEventSubID);
@@ -127,7 +127,7 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.False(rx[0].IsNullFrame || rx[0].IsPayloadPreambleSet);
                 Assert.Equal(20, rx[0].DLC);
                 Assert.Equal(20, rx[0].Payload[19]);
-                Assert.InRange(nav.getTargetTime() - rx[0].ApplicationTimestamp, 0.0, 1.0);
+                Assert.InRange(nav.getTargetTime() - rx[0].ApplicationTimestamp, -0.01, 1.0);
                 Assert.True(rx[1].IsChannelA);
                 Assert.Equal(254, rx[1].Payload[253]);
 

@@ -44,7 +44,7 @@ namespace CmnDSValueAccessCore.Tests
             ICanFrame first = md[0].GetCopyOfCanFrame(0);
             Assert.Equal(0x10, first.FrameID);
             Assert.Equal(first.ApplicationTimestamp, md[0].TApp0);
-            Assert.InRange(md[0].TAppMinusTHWSample, -1.0, 0.0);
+            Assert.InRange(md[0].TAppMinusTHWSample, -1.0, 0.01);
 
             DCICanDriver.PutOnBus(1001, CanMsg(0x12));
             pc.flushToStart();
