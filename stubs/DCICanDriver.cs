@@ -2,6 +2,7 @@
 // structs, over the in-process virtual buses of VirtualBus. Frames are time-stamped with the local clock
 // (DateTime.Now) in milliseconds and microseconds. Return codes: 0 for success, 1 for an error.
 using System;
+using System.Collections.Generic;
 
 public enum DSTEnumCanIfTypeTag : uint
 {
@@ -93,16 +94,13 @@ public static unsafe class DCICanDriver
     /// <summary>Lists one entry per controller of every plugged-in interface; *count is the capacity before and the number after.</summary>
     public static uint GetAvailableChannels(uint* count, DSTStructAvailableChannels* channels)
     {
-        uint capacity = *count;
-        *count = 0;
-        foreach (VirtualBusInterface i in Bus.Interfaces)
+        List<(VirtualBusInterface Interface, uint Controller)> found = Bus.Controllers(*count);
+        *count = (uint)found.Count;
+        for (int n = 0; n < found.Count; n++)
         {
-            for (uint c = 0; c < i.Controllers && *count < capacity; c++)
-            {
-                channels[*count].tIfType = (DSTEnumCanIfTypeTag)Bus.TypeOf(i.Vendor, i.Name);
-                channels[*count].ulSerialNumber = uint.Parse(i.Serial);
-                channels[(*count)++].ulControllerIndex = c;
-            }
+            channels[n].tIfType = (DSTEnumCanIfTypeTag)Bus.TypeOf(found[n].Interface.Vendor, found[n].Interface.Name);
+            channels[n].ulSerialNumber = uint.Parse(found[n].Interface.Serial);
+            channels[n].ulControllerIndex = found[n].Controller;
         }
         return OK;
     }

@@ -131,14 +131,12 @@ public static unsafe class DSFLXDriver
     /// <summary>One entry per controller of every plugged-in interface; *count is the capacity before and the number after.</summary>
     public static uint DSFLX_GetAvailableControllers(uint* count, DSSFlexRayControllerInformation[] controllers)
     {
-        uint capacity = *count;
-        *count = 0;
-        foreach (VirtualBusInterface i in Bus.Interfaces)
+        List<(VirtualBusInterface Interface, uint Controller)> found = Bus.Controllers(*count);
+        *count = (uint)found.Count;
+        for (int n = 0; n < found.Count; n++)
         {
-            for (uint c = 0; c < i.Controllers && *count < capacity; c++)
-            {
-                controllers[(*count)++] = new DSSFlexRayControllerInformation { VendorName = i.Vendor, InterfaceName = i.Name, SerialNumber = i.Serial, ControllerIndex = c };
-            }
+            VirtualBusInterface i = found[n].Interface;
+            controllers[n] = new DSSFlexRayControllerInformation { VendorName = i.Vendor, InterfaceName = i.Name, SerialNumber = i.Serial, ControllerIndex = found[n].Controller };
         }
         return OK;
     }

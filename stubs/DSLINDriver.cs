@@ -3,6 +3,7 @@
 // DCI LIN type; frames are time-stamped with the local clock (DateTime.Now) in microseconds.
 // Return codes: 0 for success, 1 for an error.
 using System;
+using System.Collections.Generic;
 
 public enum DSELinInterfaceType : uint
 {
@@ -78,14 +79,12 @@ public static unsafe class DSLINDriver
     /// <summary>One entry per controller of every plugged-in interface; *count is the capacity before and the number after.</summary>
     public static int DSLIN_GetAvailableChannels(uint* count, DSSLinChannelInfo[] channels)
     {
-        uint capacity = *count;
-        *count = 0;
-        foreach (VirtualBusInterface i in Bus.Interfaces)
+        List<(VirtualBusInterface Interface, uint Controller)> found = Bus.Controllers(*count);
+        *count = (uint)found.Count;
+        for (int n = 0; n < found.Count; n++)
         {
-            for (uint c = 0; c < i.Controllers && *count < capacity; c++)
-            {
-                channels[(*count)++] = new DSSLinChannelInfo { VendorName = i.Vendor, InterfaceName = i.Name, SerialNumber = uint.Parse(i.Serial), ControllerIndex = c };
-            }
+            VirtualBusInterface i = found[n].Interface;
+            channels[n] = new DSSLinChannelInfo { VendorName = i.Vendor, InterfaceName = i.Name, SerialNumber = uint.Parse(i.Serial), ControllerIndex = found[n].Controller };
         }
         return OK;
     }

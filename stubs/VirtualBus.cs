@@ -50,6 +50,20 @@ public unsafe class VirtualBus<TFrame> where TFrame : unmanaged
         get { lock (m_lock) { return new List<VirtualBusInterface>(m_interfaces); } }
     }
 
+    /// <summary>Every controller of every plugged-in interface, at most capacity of them.</summary>
+    public List<(VirtualBusInterface Interface, uint Controller)> Controllers(uint capacity)
+    {
+        List<(VirtualBusInterface Interface, uint Controller)> controllers = new List<(VirtualBusInterface Interface, uint Controller)>();
+        foreach (VirtualBusInterface i in Interfaces)
+        {
+            for (uint c = 0; c < i.Controllers && controllers.Count < capacity; c++)
+            {
+                controllers.Add((i, c));
+            }
+        }
+        return controllers;
+    }
+
     /// <summary>The interface type (1, 2, ...) of a vendor and interface name; 0 if none is plugged in.</summary>
     public uint TypeOf(string vendor, string name)
     {
