@@ -206,11 +206,19 @@ namespace CmnDSValueAccessCore.Tests
             Assert.InRange(Volatile.Read(ref calls) - atStop, 0, 1);
             GC.KeepAlive(proc);
 
-            MMSleeper sleeper = new MMSleeper();
-            Stopwatch sw = Stopwatch.StartNew();
-            sleeper.sleep(50);
-            Assert.InRange(sw.ElapsedMilliseconds, 40, 2000);
-            sleeper.kill();
+            new Action(() =>
+            {
+                using (MMSleeper sleeper = new MMSleeper())
+                {
+                    Stopwatch sw = Stopwatch.StartNew();
+                    sleeper.sleep(50);
+                    Assert.InRange(sw.ElapsedMilliseconds, 40, 2000);
+                }
+            })();
+            // the disposed sleeper's timer must be stopped: once it is collected, its callback is gone
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Thread.Sleep(20);
         }
     }
 }

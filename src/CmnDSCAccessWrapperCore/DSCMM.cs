@@ -136,10 +136,7 @@ namespace CmnDSValueAccessCore
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
-            {
-                this.kill();
-            }
+            this.kill();
         }
 
         public void Dispose()
