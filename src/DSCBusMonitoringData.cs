@@ -40,9 +40,9 @@ namespace CmnDSValueAccessCore
         public virtual unsafe bool EnqueueCanMMFrames(UInt32 u32NumTimeSteps, double* pdAppTimeBuffer, UInt32* pcIDBuffer, UInt32* pcSERVICEBuffer, UInt32* pcDATA1Buffer, UInt32* pcDATA2Buffer)
         {
             UInt32* from = pcDATA1Buffer;
-            int idOff = (int)((byte*)pcIDBuffer - (byte*)pcDATA1Buffer);
-            int seOff = (int)((byte*)pcSERVICEBuffer - (byte*)pcDATA1Buffer);
-            int d2Off = (int)((byte*)pcDATA2Buffer - (byte*)pcDATA1Buffer);
+            long idOff = (long)((byte*)pcIDBuffer - (byte*)pcDATA1Buffer);
+            long seOff = (long)((byte*)pcSERVICEBuffer - (byte*)pcDATA1Buffer);
+            long d2Off = (long)((byte*)pcDATA2Buffer - (byte*)pcDATA1Buffer);
             for (UInt32 i = 0; i < u32NumTimeSteps; ++i)
             {
                 // Convert single Can-MM frame into ValueAccess Can frame
@@ -65,9 +65,9 @@ namespace CmnDSValueAccessCore
         public virtual unsafe bool EnqueueLinMMFrames(UInt32 u32NumTimeSteps, double* pdAppTimeBuffer, UInt32* pcIDBuffer, UInt32* pcSERVICEBuffer, UInt32* pcDATA1Buffer, UInt32* pcDATA2Buffer)
         {
             UInt32* from = pcDATA1Buffer;
-            int idOff = (int)((byte*)pcIDBuffer - (byte*)pcDATA1Buffer);
-            int seOff = (int)((byte*)pcSERVICEBuffer - (byte*)pcDATA1Buffer);
-            int d2Off = (int)((byte*)pcDATA2Buffer - (byte*)pcDATA1Buffer);
+            long idOff = (long)((byte*)pcIDBuffer - (byte*)pcDATA1Buffer);
+            long seOff = (long)((byte*)pcSERVICEBuffer - (byte*)pcDATA1Buffer);
+            long d2Off = (long)((byte*)pcDATA2Buffer - (byte*)pcDATA1Buffer);
             for (UInt32 i = 0; i < u32NumTimeSteps; ++i)
             {
                 // Convert single Lin-MM frame into ValueAccess Lin frame

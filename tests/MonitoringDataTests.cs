@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using CmnDSValueAccessCore;
 using Xunit;
 
@@ -6,6 +8,19 @@ namespace CmnDSValueAccessCore.Tests
 {
     public class MonitoringDataTests
     {
+        private const long Far = (3L << 30) - 64;
+
+        // ID, SERVICE and DATA2 at 0, 64 and 128 of a 3 GB block, DATA1 at Far: further apart than an int reaches
+        private static unsafe byte* FarApart(uint[] id, uint[] service, uint[] data1, uint[] data2)
+        {
+            byte* block = (byte*)NativeMemory.Alloc((nuint)(3L << 30));
+            id.CopyTo(new Span<uint>(block, id.Length));
+            service.CopyTo(new Span<uint>(block + 64, service.Length));
+            data2.CopyTo(new Span<uint>(block + 128, data2.Length));
+            data1.CopyTo(new Span<uint>(block + Far, data1.Length));
+            return block;
+        }
+
         [Fact]
         public unsafe void CanMMWordsBecomeCanFrames()
         {
@@ -15,11 +30,12 @@ namespace CmnDSValueAccessCore.Tests
             uint[] service = { (2u << 17) | (3u << 1), 0x40000000u | (1u << 17) | (8u << 1) | 1u, 15u << 1 };
             uint[] data1 = { 0x04030201, 0x44332211, 0 };
             uint[] data2 = { 0xFFFFFFFF, 0x88776655, 0 };
+            byte* b = FarApart(id, service, data1, data2);
             fixed (double* t = time)
-            fixed (uint* i = id, s = service, d1 = data1, d2 = data2)
             {
-                Assert.True(md.EnqueueCanMMFrames(3, t, i, s, d1, d2));
+                Assert.True(md.EnqueueCanMMFrames(3, t, (uint*)b, (uint*)(b + 64), (uint*)(b + Far), (uint*)(b + 128)));
             }
+            NativeMemory.Free(b);
 
             // the monitoring buffer grows instead of overwriting
             Assert.True(md.MonitoringRingBuffer.Capacity > 2);
@@ -54,11 +70,12 @@ namespace CmnDSValueAccessCore.Tests
             uint[] service = { (1u << 16) | (0xABu << 8) | 2u, (1u << 16) | 12u, 3u << 16 };
             uint[] data1 = { 0xBBAA, 0x04030201, 0 };
             uint[] data2 = { 0, 0x08070605, 0 };
+            byte* b = FarApart(id, service, data1, data2);
             fixed (double* t = time)
-            fixed (uint* i = id, s = service, d1 = data1, d2 = data2)
             {
-                Assert.True(md.EnqueueLinMMFrames(3, t, i, s, d1, d2));
+                Assert.True(md.EnqueueLinMMFrames(3, t, (uint*)b, (uint*)(b + 64), (uint*)(b + Far), (uint*)(b + 128)));
             }
+            NativeMemory.Free(b);
 
             ILinFrame data = md.GetCopyOfLinFrame(0);
             Assert.Equal(eBusFrameType.LIN_DATA, data.FrameType);
