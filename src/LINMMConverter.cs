@@ -46,6 +46,8 @@ namespace CmnDSValueAccessCore
                 destination.DeltaTime = 0.0;
                 destination.BusID = (SERVICE >> 16) & 0xFF;
                 destination.FrameType = eBusFrameType.LIN_DATA;
+                destination.LINEventID = eLinEventID.None;
+                destination.LINEventSubID = eLinEventSubID.None;
                 destination.LINChecksum = (byte)((SERVICE >> 8));
                 destination.DLC = (UInt16)(SERVICE & 0xFF);
                 if (destination.DLC > 8)

@@ -64,16 +64,16 @@ namespace CmnDSValueAccessCore.Tests
         public unsafe void LinMMWordsBecomeDataAndEventFrames()
         {
             DSCBusMonitoringData md = new DSCBusMonitoringData(10, eBusType.LIN);
-            double[] time = { 1.0, 2.0, 3.0 };
-            // checksum error and enhanced checksum; loopback with slave not responding, data lost and framing error; a sleep event
-            uint[] id = { 0x25u | (33u << 16), 0x3Fu | ((16u | 8u | 4u | 2u) << 16), (1u << 30) | (2u << 16) | (4u << 8) };
-            uint[] service = { (1u << 16) | (0xABu << 8) | 2u, (1u << 16) | 12u, 3u << 16 };
-            uint[] data1 = { 0xBBAA, 0x04030201, 0 };
-            uint[] data2 = { 0, 0x08070605, 0 };
+            double[] time = { 1.0, 2.0, 3.0, 4.0 };
+            // checksum error and enhanced checksum; loopback with slave not responding, data lost and framing error; a sleep event; data again
+            uint[] id = { 0x25u | (33u << 16), 0x3Fu | ((16u | 8u | 4u | 2u) << 16), (1u << 30) | (2u << 16) | (4u << 8), 0x10u };
+            uint[] service = { (1u << 16) | (0xABu << 8) | 2u, (1u << 16) | 12u, 3u << 16, 1u };
+            uint[] data1 = { 0xBBAA, 0x04030201, 0, 0x55 };
+            uint[] data2 = { 0, 0x08070605, 0, 0 };
             byte* b = FarApart(id, service, data1, data2);
             fixed (double* t = time)
             {
-                Assert.True(md.EnqueueLinMMFrames(3, t, (uint*)b, (uint*)(b + 64), (uint*)(b + Far), (uint*)(b + 128)));
+                Assert.True(md.EnqueueLinMMFrames(4, t, (uint*)b, (uint*)(b + 64), (uint*)(b + Far), (uint*)(b + 128)));
             }
             NativeMemory.Free(b);
 
@@ -103,6 +103,12 @@ namespace CmnDSValueAccessCore.Tests
             Assert.Equal(255, ev.FrameID);
             Assert.Equal(3u, ev.BusID);
             Assert.Equal(0, ev.DLC);
+
+            // the data frame after the event carries no event ids
+            ILinFrame after = md.GetCopyOfLinFrame(3);
+            Assert.Equal(eBusFrameType.LIN_DATA, after.FrameType);
+            Assert.Equal(eLinEventID.None, after.LINEventID);
+            Assert.Equal(eLinEventSubID.None, after.LINEventSubID);
         }
 
         [Fact]
