@@ -273,12 +273,19 @@ namespace CmnDSValueAccessCore
             {
                 case eBusType.CAN:
                     ICanFrame frame = new DSCCanFrame(8);
+                    for (uint i = 1234; i > 0; i--)
+                    {
+                        time += 0.001;
+                        frame.ApplicationTimestamp = time;
+                        hMonitoringData[0].EnqueueCanFrame(frame);
+                    }
                     break;
 
                 case eBusType.LIN:
                     {
                         // add some LIN frames
                         ILinFrame ldf = new DSCLinFrame(8);
+                        ldf.FrameType = eBusFrameType.LIN_DATA;
                         for (uint i = 1234; i > 0; i--)
                         {
                             time += 0.001;
@@ -291,6 +298,7 @@ namespace CmnDSValueAccessCore
                 case eBusType.FLX:
                     {
                         IFlxFrame ccFr = new DSCFlxFrame(254);
+                        ccFr.FrameType = eBusFrameType.FLX_DATA;
                         for (uint i = 0; i < 254; i++)
                         {
                             time += 0.001;

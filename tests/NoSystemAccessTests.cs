@@ -23,6 +23,7 @@ namespace CmnDSValueAccessCore.Tests
             Assert.Equal("LIN1", access.getSystemName());
             IBusMonitoringData[] md = Capture(access, eBusType.LIN);
             Assert.Equal(1234u, md[0].MonitoringRingBuffer.Count);
+            Assert.Equal(eBusFrameType.LIN_DATA, md[0].GetCopyOfLinFrame(0).FrameType);
             Assert.True(md[0].GetCopyOfLinFrame(1).ApplicationTimestamp > md[0].GetCopyOfLinFrame(0).ApplicationTimestamp);
             Assert.Equal(-1.0, md[0].TAppMinusTHWSample);
 
@@ -34,10 +35,13 @@ namespace CmnDSValueAccessCore.Tests
             Assert.Equal(252, flx.Payload[252]);
             Assert.Equal(1u, flx.BusID);
             Assert.Equal(eMessageStatus.SyntaxError, flx.MessageStatus);
+            Assert.Equal(eBusFrameType.FLX_DATA, flx.FrameType);
 
             Assert.Equal(1, access.initForDsCanApi("TORNETEC", "CAN1", 1, 0x00, 0x14, 0));
             md = Capture(access, eBusType.CAN);
-            Assert.Equal(0u, md[0].MonitoringRingBuffer.Count);
+            Assert.Equal(1234u, md[0].MonitoringRingBuffer.Count);
+            Assert.Equal(eBusFrameType.CAN_STD, md[0].GetCopyOfCanFrame(1233).FrameType);
+            Assert.True(md[0].GetCopyOfCanFrame(1).ApplicationTimestamp > md[0].GetCopyOfCanFrame(0).ApplicationTimestamp);
             Assert.True(md[0].TApp0 >= 0.0);
         }
 
