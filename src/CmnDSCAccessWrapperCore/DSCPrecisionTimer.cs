@@ -17,6 +17,7 @@ namespace CmnDSValueAccessCore
                     f2 = (f1 * Stopwatch.Frequency) / (1000L * rest);
                 }
                 isLowRes = (!Stopwatch.IsHighResolution) || (0L == f1);
+                this.NowLowResTicks(); // the first DateTime.Now of a process loads the time zone: warm the clock up first
                 offsetTicks = calcOffsetTicks();
                 offsetSec = calcOffsetSeconds();
                 isInit = true;
