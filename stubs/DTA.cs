@@ -270,6 +270,10 @@ namespace torneTec.Router.Interop.DTA
                 try
                 {
                     uint at = a.Resolve(address, *offset);
+                    if ((long)at + size > a.Memory.Length)
+                    {
+                        return ERROR;
+                    }
                     for (int i = 0; i < size; i++)
                     {
                         if (write)

@@ -94,7 +94,7 @@ namespace CmnDSValueAccessCore.Tests
         [Fact]
         public void AccessErrorsGiveZeroAndADiagnostic()
         {
-            DTAPlatformApplication.Create("DS1006");
+            DTAPlatformApplication board = DTAPlatformApplication.Create("DS1006");
             ListLogger logger = new ListLogger();
             DiagnosticOutput.SetErrorLogger(logger);
             try
@@ -110,6 +110,10 @@ namespace CmnDSValueAccessCore.Tests
 
                 IVariableAddrInfo outside = Var("DS1006", 0xFFFE);
                 Assert.Equal(0, rt.readUINT32ByAddr(ref outside));
+                outside = Var("DS1006", 0xFFFC, BaseType.bsUInt64);
+                outside.ValueU64 = ulong.MaxValue;
+                Assert.Equal(0, rt.writeByAddr(outside));
+                Assert.Equal(new byte[4], board.Memory[0xFFFC..]);
                 IVariableAddrInfo pointer = Var("DS1006", 0x10, BaseType.bsPtrUInt32);
                 Assert.Equal(0, rt.readByAddr(ref pointer));
 

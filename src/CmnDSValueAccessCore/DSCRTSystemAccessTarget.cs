@@ -48,7 +48,8 @@ namespace CmnDSValueAccessCore
         }
 
         /// <summary>
-        /// Connects to the platform that the last 'initForXXX' call named, at the first access after it.
+        /// Connects at the first access after an 'initForXXX' call. Of the pending requests a PHS board comes first,
+        /// then the SCALEXIO device with an application image file, then the device with an application id.
         /// </summary>
         private unsafe void LazyInitCheck()
         {
