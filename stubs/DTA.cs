@@ -278,16 +278,16 @@ namespace torneTec.Router.Interop.DTA
                     {
                         if (write)
                         {
-                            a.Memory[checked(at + (uint)i)] = data[i];
+                            a.Memory[at + i] = data[i];
                         }
                         else
                         {
-                            data[i] = a.Memory[checked(at + (uint)i)];
+                            data[i] = a.Memory[at + i];
                         }
                     }
                     return OK;
                 }
-                catch (Exception e) when (e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is OverflowException)
+                catch (ArgumentOutOfRangeException)
                 {
                     return ERROR;
                 }
