@@ -260,6 +260,7 @@ namespace CmnDSValueAccessCore.Tests
             IBusMonitoringData[] md2 = { new DSCBusMonitoringData(10, eBusType.CAN) };
             Assert.Equal(1, Prepare(mp, "DS1006-1", 0, md1, 0x1000));
             Assert.Equal(1, Prepare(mp, "DS1006-2", 0, md2, 0x1000));
+            Assert.Equal(0, Prepare(mp, "DS1006-3", 0, md1, 0x1000));
             Assert.Equal(0, mp.startCANorLINBusCapture("DS1006-3", 0, md1));
             Assert.Equal(1, mp.startCANorLINBusCapture("DS1006-1", 0, md1));
             Assert.Equal(1, mp.startCANorLINBusCapture("DS1006-2", 0, md2));

@@ -279,6 +279,10 @@ namespace CmnDSValueAccessCore
         /// <returns>Returns integer value 0 or not 0.</returns>
         public virtual int prepareCANorLINBusCapture(string sBoardName, int lTaskIndex, IBusMonitoringData[] hMonitoringData, IVariableAddrInfo[] sIDAddrInfo, IVariableAddrInfo[] sSERVICEAddrInfo, IVariableAddrInfo[] sDATA1AddrInfo, IVariableAddrInfo[] sDATA2AddrInfo)
         {
+            if (!m_rtSystemAccessDict.ContainsKey(sBoardName))
+            {
+                return 0;
+            }
             IRTSystemAccess rtSystemAccess = m_rtSystemAccessDict[sBoardName];
 
             if (null == hMonitoringData || null == sIDAddrInfo || null == sSERVICEAddrInfo || null == sDATA1AddrInfo || null == sDATA2AddrInfo)
