@@ -83,7 +83,7 @@ namespace CmnDSValueAccessCore
                 bool ret;
                 lock (this.myLock)
                 {
-                    ret = (this.writePos == (this.Capacity - 1)) ? true : false;
+                    ret = (this.Count >= this.Capacity) ? true : false;
                 }
                 return ret;
             }
@@ -156,8 +156,10 @@ namespace CmnDSValueAccessCore
         {
             lock (this.myLock)
             {
-                this.readPos = 0;
-                this.numReads = 0;
+                // The stored frames are the last ones written, up to the capacity, before the write position.
+                UInt32 stored = (UInt32)Math.Min(this.numWrites, (UInt64)this.Capacity);
+                this.readPos = (stored == 0) ? 0 : (this.writePos + this.Capacity - stored) % this.Capacity;
+                this.numReads = this.numWrites - stored;
                 if (this.numWrites == 0)
                 {
                     this.dequeueTimeStamp = -1.0;
@@ -165,7 +167,7 @@ namespace CmnDSValueAccessCore
                 }
                 else
                 {
-                    this.dequeueTimeStamp = this.messageArray[0].ApplicationTimestamp;
+                    this.dequeueTimeStamp = this.messageArray[(int)this.readPos].ApplicationTimestamp;
                     if (this.writePos == 0)
                     {
                         this.enqueueTimeStamp = this.messageArray[(int)this.Capacity - 1].ApplicationTimestamp;
@@ -186,6 +188,7 @@ namespace CmnDSValueAccessCore
                 if ((this.messageArray != null) && (this.Capacity > 0))
                 {
                     int i;
+                    UInt32 oldCapacity = this.Capacity;
                     switch (this.BusType)
                     {
                         case eBusType.CAN:
@@ -208,6 +211,32 @@ namespace CmnDSValueAccessCore
                             break;
                         default:
                             break;
+                    }
+                    if ((this.Capacity > oldCapacity) && (this.numWrites > this.writePos))
+                    {// The stored frames run past the end of the list: the new frames take their place at the write position.
+                        if (this.writePos == 0)
+                        {
+                            this.writePos = oldCapacity;
+                        }
+                        else
+                        {
+                            int tail = (int)(oldCapacity - this.writePos);
+                            this.messageArray.AddRange(this.messageArray.GetRange((int)this.writePos, tail));
+                            this.messageArray.RemoveRange((int)this.writePos, tail);
+                        }
+                        if (this.Count == 0)
+                        {
+                            this.readPos = this.writePos;
+                        }
+                        else if (this.readPos >= this.writePos)
+                        {
+                            this.readPos = this.readPos + (this.Capacity - oldCapacity);
+                        }
+                        if (this.numWrites > oldCapacity)
+                        {// frames written over are no longer stored
+                            this.numReads = this.numReads - (this.numWrites - oldCapacity);
+                            this.numWrites = oldCapacity;
+                        }
                     }
                 }
             }

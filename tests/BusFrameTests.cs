@@ -137,6 +137,14 @@ namespace CmnDSValueAccessCore.Tests
             Assert.Equal(2u, rb.Count);
             Assert.Equal(1, rb.GetCopyOfBusFrame(0).FrameID);
 
+            // a replay starts again from the oldest frame still stored
+            IBusFrame read = new DSCCanFrame(8);
+            rb.DequeueBusFrame(read);
+            rb.ResetReadPos();
+            Assert.Equal(2u, rb.Count);
+            Assert.Equal(1.0, rb.DequeueTimeStamp);
+            Assert.Equal(new[] { 1, 2 }, Ids(rb));
+
             rb.AllowOverwrite = false;
             Assert.False(rb.EnqueueBusFrame(Can(9, 1, eDirection.RX, 9)));
             Assert.Equal(1, rb.GetCopyOfBusFrame(0).FrameID);
@@ -144,13 +152,37 @@ namespace CmnDSValueAccessCore.Tests
             rb.Clear();
             Assert.True(rb.NextEnqueueOverwrites == false);
             rb.EnqueueBusFrame(Can(1, 1, eDirection.RX, 0));
+            Assert.False(rb.NextEnqueueOverwrites);
+            rb.EnqueueBusFrame(Can(2, 1, eDirection.RX, 0));
             Assert.True(rb.NextEnqueueOverwrites);
             rb.Grow(2);
             Assert.Equal(4u, rb.Capacity);
             Assert.False(rb.NextEnqueueOverwrites);
-            Assert.True(rb.EnqueueBusFrame(Can(2, 1, eDirection.RX, 0)));
             Assert.True(rb.EnqueueBusFrame(Can(3, 1, eDirection.RX, 0)));
-            Assert.Equal(3u, rb.Count);
+            Assert.True(rb.EnqueueBusFrame(Can(4, 1, eDirection.RX, 0)));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, Ids(rb));
+
+            // growing a buffer whose frames wrap past the end keeps their order
+            rb.AllowOverwrite = true;
+            rb.DequeueBusFrame(read);
+            rb.DequeueBusFrame(read);
+            rb.EnqueueBusFrame(Can(5, 1, eDirection.RX, 0));
+            rb.Grow(2);
+            Assert.Equal(new[] { 3, 4, 5 }, Ids(rb));
+            rb.EnqueueBusFrame(Can(6, 1, eDirection.RX, 0));
+            Assert.Equal(new[] { 3, 4, 5, 6 }, Ids(rb));
+            rb.ResetReadPos();
+            Assert.Equal(new[] { 2, 3, 4, 5, 6 }, Ids(rb));
+        }
+
+        private static int[] Ids(IBusFrameRingBuffer rb)
+        {
+            int[] ids = new int[rb.Count];
+            for (uint i = 0; i < rb.Count; i++)
+            {
+                ids[i] = rb.GetCopyOfBusFrame(i).FrameID;
+            }
+            return ids;
         }
 
         [Fact]
