@@ -184,6 +184,15 @@ namespace CmnDSValueAccessCore.Tests
                     b.canRx(ref n);
                     Assert.Equal(1u, n);
                 }
+
+                // without a synchronization context the end of a replay is reported on a worker thread
+                SynchronizationContext.SetSynchronizationContext(null);
+                using (DCIAdapterBusNav c = new DCIAdapterBusNav("TORNETEC", "DCI-CAN", 1001, 0x00, 0x14, 0))
+                {
+                    Notifications client = new Notifications();
+                    Assert.True(c.startReplay(1, 1.0e9, BufferOf(0.0), 1, client));
+                    Assert.True(client.Finished.Wait(5000));
+                }
             }
             finally
             {

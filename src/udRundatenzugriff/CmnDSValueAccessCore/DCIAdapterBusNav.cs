@@ -379,7 +379,7 @@ namespace CmnDSValueAccessCore
 		private void finished_thread(Object code_)
 		{
 			SendOrPostCallback cb = new SendOrPostCallback(call_client);
-			m_syncContext.Send(cb, code_);
+			(m_syncContext ?? new SynchronizationContext()).Send(cb, code_);
 		}
 
 		private void call_client(Object code_)
