@@ -22,6 +22,31 @@ namespace CmnDSValueAccessCore.Tests
         }
     }
 
+    /// A monitor buffer that keeps the monitor thread inside each enqueue for a while.
+    internal class SlowBuffer : DSCBusFrameRingBuffer
+    {
+        private volatile bool m_inside;
+
+        public SlowBuffer(eBusType busType) : base(10, busType) { }
+
+        public override bool EnqueueBusFrame(IBusFrame aFrame)
+        {
+            m_inside = true;
+            Thread.Sleep(200);
+            m_inside = false;
+            return base.EnqueueBusFrame(aFrame);
+        }
+
+        /// Disposes the nav that monitors into this buffer once its monitor thread is inside an enqueue;
+        /// true if Dispose returned only after the thread had left.
+        public bool DisposeWhileInside(IDisposable nav)
+        {
+            bool entered = CanBusTests.WaitFor(() => m_inside);
+            nav.Dispose();
+            return entered && !m_inside;
+        }
+    }
+
     public class CanBusTests
     {
         public CanBusTests()
@@ -30,13 +55,15 @@ namespace CmnDSValueAccessCore.Tests
             DCICanDriver.PlugIn("TORNETEC", "DCI-CAN", 1001, 2);
         }
 
-        internal static void WaitFor(Func<bool> condition)
+        internal static bool WaitFor(Func<bool> condition)
         {
             Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < 5000)
+            bool met;
+            while (!(met = condition()) && sw.ElapsedMilliseconds < 5000)
             {
                 Thread.Sleep(5);
             }
+            return met;
         }
 
         [Fact]
@@ -112,6 +139,12 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.Equal(3u, rb.Count);
                 Assert.Equal(0x102, rb.GetCopyOfBusFrame(2).FrameID);
                 Assert.Equal(2, rb.GetCopyOfBusFrame(2).Payload[0]);
+
+                // Dispose stops the monitor before it frees the adapter
+                SlowBuffer slow = new SlowBuffer(eBusType.CAN);
+                Assert.True(b.startMonitoring(slow, 1));
+                a.canTx(BusFrameTests.Can(0x105, 0, eDirection.TX, 0));
+                Assert.True(slow.DisposeWhileInside(b));
             }
         }
 

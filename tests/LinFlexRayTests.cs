@@ -72,6 +72,13 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.False(nav.isOnline());
                 Assert.False(nav.startMonitoring(rb, 1));
             }
+
+            // Dispose stops the monitor before it frees the adapter
+            LINAdapterBusNav other = new LINAdapterBusNav("TORNETEC", "DCI-LIN", 2001, 0, 19200, 2, 1);
+            SlowBuffer slow = new SlowBuffer(eBusType.LIN);
+            Assert.True(other.startMonitoring(slow, 1));
+            DSLINDriver.PutOnBus(2001, LinData(0x32, 0, 5));
+            Assert.True(slow.DisposeWhileInside(other));
         }
 
         [Fact]
@@ -142,6 +149,13 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.False(nav.isOnline());
                 Assert.False(nav.startMonitoring(rb, 1));
             }
+
+            // Dispose stops the monitor before it frees the adapter
+            FLXAdapterBusNav other = new FLXAdapterBusNav("TORNETEC", "DCI-FLX", "SN3001", 0);
+            SlowBuffer slow = new SlowBuffer(eBusType.FLX);
+            Assert.True(other.startMonitoring(slow, 1));
+            DSFLXDriver.PutOnBus("SN3001", FlxData(43, DSEFlexRayChannel.DS_FLEXRAY_CHANNEL_A, 8));
+            Assert.True(slow.DisposeWhileInside(other));
         }
 
         [Fact]

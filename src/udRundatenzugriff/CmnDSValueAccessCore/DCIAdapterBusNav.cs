@@ -582,6 +582,8 @@ namespace CmnDSValueAccessCore
 		{
 			if(disposing)
 			{
+				this.stopReplay();
+				this.stopMonitoring();
 				if(m_ad != (DSCDCIAdapter*)(0))
 				{
 					m_ad->onlineState(false);

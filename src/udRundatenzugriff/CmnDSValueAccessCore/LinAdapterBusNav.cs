@@ -302,6 +302,7 @@ namespace CmnDSValueAccessCore
         {
             if (disposing)
             {
+                this.stopMonitoring();
                 if (m_ad != (DSCLINAdapter*)(0))
                 {
                     m_ad->onlineState(false);

@@ -301,6 +301,7 @@ namespace CmnDSValueAccessCore
         {
             if (disposing == true)
             {
+                stopMonitoring();
                 if (null != m_ad)
                 { 
                     Module1.DestructDSCFLXAdapter(m_ad);
