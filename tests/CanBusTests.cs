@@ -140,9 +140,16 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.Equal(0x102, rb.GetCopyOfBusFrame(2).FrameID);
                 Assert.Equal(2, rb.GetCopyOfBusFrame(2).Payload[0]);
 
-                // Dispose stops the monitor before it frees the adapter
+                // a full buffer that refuses a frame ends the monitor, which can then start again
+                DSCBusFrameRingBuffer full = new DSCBusFrameRingBuffer(1, eBusType.CAN);
+                full.AllowOverwrite = false;
+                Assert.True(b.startMonitoring(full, 1));
+                a.canTx(BusFrameTests.Can(0x103, 0, eDirection.TX, 0));
+                a.canTx(BusFrameTests.Can(0x104, 0, eDirection.TX, 0));
                 SlowBuffer slow = new SlowBuffer(eBusType.CAN);
-                Assert.True(b.startMonitoring(slow, 1));
+                Assert.True(WaitFor(() => b.startMonitoring(slow, 1)));
+
+                // Dispose stops the monitor before it frees the adapter
                 a.canTx(BusFrameTests.Can(0x105, 0, eDirection.TX, 0));
                 Assert.True(slow.DisposeWhileInside(b));
             }

@@ -68,6 +68,15 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.True(nav.stopMonitoring());
                 Assert.Equal(0x31, rb.GetCopyOfBusFrame(1).FrameID);
 
+                // a full buffer that refuses a frame ends the monitor, which can then start again
+                DSCBusFrameRingBuffer full = new DSCBusFrameRingBuffer(1, eBusType.LIN);
+                full.AllowOverwrite = false;
+                Assert.True(nav.startMonitoring(full, 1));
+                DSLINDriver.PutOnBus(2001, LinData(0x30, 0, 3));
+                DSLINDriver.PutOnBus(2001, LinData(0x31, 0, 4));
+                Assert.True(CanBusTests.WaitFor(() => nav.startMonitoring(rb, 1)));
+                Assert.True(nav.stopMonitoring());
+
                 nav.goOffline();
                 Assert.False(nav.isOnline());
                 Assert.False(nav.startMonitoring(rb, 1));
@@ -144,6 +153,15 @@ namespace CmnDSValueAccessCore.Tests
                 CanBusTests.WaitFor(() => 1 == rb.Count);
                 Assert.True(nav.stopMonitoring());
                 Assert.Equal(40, rb.GetCopyOfBusFrame(0).FrameID);
+
+                // a full buffer that refuses a frame ends the monitor, which can then start again
+                DSCBusFrameRingBuffer full = new DSCBusFrameRingBuffer(1, eBusType.FLX);
+                full.AllowOverwrite = false;
+                Assert.True(nav.startMonitoring(full, 1));
+                DSFLXDriver.PutOnBus("SN3001", FlxData(41, DSEFlexRayChannel.DS_FLEXRAY_CHANNEL_A, 8));
+                DSFLXDriver.PutOnBus("SN3001", FlxData(42, DSEFlexRayChannel.DS_FLEXRAY_CHANNEL_A, 8));
+                Assert.True(CanBusTests.WaitFor(() => nav.startMonitoring(rb, 1)));
+                Assert.True(nav.stopMonitoring());
 
                 nav.goOffline();
                 Assert.False(nav.isOnline());

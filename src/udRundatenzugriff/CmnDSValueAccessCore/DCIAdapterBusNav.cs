@@ -569,6 +569,7 @@ namespace CmnDSValueAccessCore
 				if (isMonitor)
 				{		
 					Debug.WriteLine("MONITOR " + "thread_func exception: " + e.Message);
+					me.m_MonitorThreadOn = false;
 				}
 				else
 				{

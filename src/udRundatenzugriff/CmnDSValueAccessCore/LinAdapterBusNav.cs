@@ -293,6 +293,7 @@ namespace CmnDSValueAccessCore
                 catch (Exception e)
                 {
                     Debug.WriteLine("MONITOR " + "thread_func exception: " + e.Message);
+                    me.m_MonitorThreadOn = false;
                 }
             }
         }

@@ -275,6 +275,7 @@ namespace CmnDSValueAccessCore
                 catch (Exception ex)
                 {
                     Debug.WriteLine("MONITOR thread_func exception: " + ex.Message);
+                    thisInstance.m_MonitorThreadOn = false;
                 }
             }
         }
