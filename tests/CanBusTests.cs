@@ -152,6 +152,8 @@ namespace CmnDSValueAccessCore.Tests
                 // Dispose stops the monitor before it frees the adapter
                 a.canTx(BusFrameTests.Can(0x105, 0, eDirection.TX, 0));
                 Assert.True(slow.DisposeWhileInside(b));
+                Assert.False(b.startMonitoring(rb, 1));
+                Assert.False(b.startReplay(1, 1.0, rb, 1));
             }
         }
 

@@ -88,6 +88,7 @@ namespace CmnDSValueAccessCore.Tests
             Assert.True(other.startMonitoring(slow, 1));
             DSLINDriver.PutOnBus(2001, LinData(0x32, 0, 5));
             Assert.True(slow.DisposeWhileInside(other));
+            Assert.False(other.startMonitoring(slow, 1));
         }
 
         [Fact]
@@ -174,6 +175,7 @@ namespace CmnDSValueAccessCore.Tests
             Assert.True(other.startMonitoring(slow, 1));
             DSFLXDriver.PutOnBus("SN3001", FlxData(43, DSEFlexRayChannel.DS_FLEXRAY_CHANNEL_A, 8));
             Assert.True(slow.DisposeWhileInside(other));
+            Assert.False(other.startMonitoring(slow, 1));
         }
 
         [Fact]

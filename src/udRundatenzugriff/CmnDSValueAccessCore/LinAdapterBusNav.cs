@@ -178,7 +178,7 @@ namespace CmnDSValueAccessCore
                 return false;
             }
 
-            if (!m_ad->isOnline())
+            if (m_ad == (DSCLINAdapter*)(0) || !m_ad->isOnline())
             {//checks if offline
                 return false;
             }
