@@ -237,7 +237,7 @@ namespace CmnDSValueAccessCore
 				replayTimerResolutionMS = supportedMinTimerResolutionMS();
 			}
 
-			if(m_ad == (DSCDCIAdapter*)(0) || !m_ad->isOnline())
+			if(!this.isOnline())
 			{//checks if offline
 				return false;
 			}
@@ -312,7 +312,7 @@ namespace CmnDSValueAccessCore
 				return false;
 			}
 
-			if(m_ad == (DSCDCIAdapter*)(0) || !m_ad->isOnline())
+			if(!this.isOnline())
 			{//checks if offline
 				return false;
 			}

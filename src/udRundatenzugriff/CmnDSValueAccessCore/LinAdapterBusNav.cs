@@ -178,7 +178,7 @@ namespace CmnDSValueAccessCore
                 return false;
             }
 
-            if (m_ad == (DSCLINAdapter*)(0) || !m_ad->isOnline())
+            if (!this.isOnline())
             {//checks if offline
                 return false;
             }

@@ -180,7 +180,7 @@ namespace CmnDSValueAccessCore
             if (m_MonitorThreadOn)
                 return false; //The monitoring thread is already active.
 
-            if (m_ad == null || m_ad->m_SystemIsOnline == 0)
+            if (!isOnline())
                 return false; //Do not start a monitoring thread if the adapter is not online.
 
             //Prepare the sleeper thred to wait not shorter than 1 ms.
