@@ -172,20 +172,17 @@ namespace CmnDSValueAccessCore
             {
                 case eBusType.CAN:
                 {
-                    ICanFrame aBusFrame2 = (ICanFrame) aBusFrame;
-                    ((ICanFrame) this).DeepCopyFrom(aBusFrame2);
+                    ((ICanFrame) this).DeepCopyFrom((ICanFrame) aBusFrame);
                     return;
                 }
                 case eBusType.LIN:
                 {
-                    ILinFrame lFrame = (ILinFrame) aBusFrame;
-                    ((ILinFrame) this).DeepCopyFrom(lFrame);
+                    ((ILinFrame) this).DeepCopyFrom((ILinFrame) aBusFrame);
                     return;
                 }
                 case eBusType.FLX:
                 {
-                    IFlxFrame aBusFrame3 = (IFlxFrame) aBusFrame;
-                    ((IFlxFrame) this).DeepCopyFrom(aBusFrame3);
+                    ((IFlxFrame) this).DeepCopyFrom((IFlxFrame) aBusFrame);
                     return;
                 }
             }
@@ -200,13 +197,12 @@ namespace CmnDSValueAccessCore
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MatchesFilter(IBusFrameFilter filter)
         {
-            return (((((((eDirection.TXRX == this.Direction) || (eDirection.TXRX == filter.Direction)) || (this.Direction == filter.Direction)) && ((this.BusID >= filter.BusIDLower) || (uint.MaxValue == filter.BusIDLower))) && ((this.BusID <= filter.BusIDUpper) || (uint.MaxValue == filter.BusIDUpper))) && ((this.FrameID >= filter.FrameIDLower) || (0x7fffffff == filter.FrameIDLower))) && ((this.FrameID <= filter.FrameIDUpper) || (0x7fffffff == filter.FrameIDUpper)));
+            return (((((((eDirection.TXRX == this.Direction) || (eDirection.TXRX == filter.Direction)) || (this.Direction == filter.Direction)) && ((this.BusID >= filter.BusIDLower) || (uint.MaxValue == filter.BusIDLower))) && ((this.BusID <= filter.BusIDUpper) || (uint.MaxValue == filter.BusIDUpper))) && ((this.FrameID >= filter.FrameIDLower) || (int.MaxValue == filter.FrameIDLower))) && ((this.FrameID <= filter.FrameIDUpper) || (int.MaxValue == filter.FrameIDUpper)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         private bool passesPassFilters(List<IBusFrameFilter> passFilters)
         {
-            bool flag = false;
             if (0 == passFilters.Count)
             {
                 return true;
@@ -218,7 +214,7 @@ namespace CmnDSValueAccessCore
                     return true;
                 }
             }
-            return flag;
+            return false;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

@@ -23,8 +23,8 @@ namespace CmnDSValueAccessCore
             this.direction = eDirection.TXRX;
             this.busIDLower = uint.MaxValue;
             this.busIDUpper = uint.MaxValue;
-            this.frameIDLower = 0x7fffffff;
-            this.frameIDUpper = 0x7fffffff;
+            this.frameIDLower = int.MaxValue;
+            this.frameIDUpper = int.MaxValue;
         }
 
         public virtual eDirection Direction
