@@ -337,7 +337,7 @@ namespace CmnDSValueAccessCore
                 }
                 else
                 {
-                    if (addPre2())
+                    if (hasRoom())
                     {
                         this.messageArray[(int)this.writePos].DeepCopyFrom(aFrame, this.BusType);
                         addPost();
@@ -553,7 +553,7 @@ namespace CmnDSValueAccessCore
             }
         }
 
-        private bool addPre2()
+        private bool hasRoom()
         {
             lock (this.myLock)
             {
