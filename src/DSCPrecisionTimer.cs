@@ -92,13 +92,12 @@ namespace CmnDSValueAccessCore
         {
             if ((f1 != 0L) && !isLowRes)
             {
-                long num = swTick / f1;
+                long dateTimeTick = swTick / f1;
                 if (f2 != 0L)
                 {
-                    long num2 = (swTick / f2) / 1000L;
-                    num -= num2;
+                    dateTimeTick -= (swTick / f2) / 1000L;
                 }
-                return num;
+                return dateTimeTick;
             }
             return -1L;
         }

@@ -15,24 +15,23 @@ namespace CmnDSValueAccessCore
 
         public unsafe int marshalStringToLPCSTR(string sManagedString, sbyte* pCharC, int size)
         {
-            int num3 = 0;
-            IntPtr ptr = Marshal.StringToHGlobalAnsi(sManagedString);
-            sbyte* pCharS = (sbyte*) ptr.ToPointer();
+            int retVal = 0;
+            sbyte* pCharS = (sbyte*) Marshal.StringToHGlobalAnsi(sManagedString).ToPointer();
             if (null != pCharS)
             {
-                sbyte* ptr2 = pCharS;
-                while (ptr2[0] != 0)
+                sbyte* pEnd = pCharS;
+                while (pEnd[0] != 0)
                 {
-                    ptr2++;
+                    pEnd++;
                 }
-                int num = (int) (ptr2 - pCharS) + 1;
-                if ((((null != pCharC) && (size > 0)) && (size >= num)) && (strcpy_s(pCharC, new UIntPtr((uint) num), pCharS) == 0))
+                int length = (int) (pEnd - pCharS) + 1;
+                if ((((null != pCharC) && (size > 0)) && (size >= length)) && (strcpy_s(pCharC, new UIntPtr((uint) length), pCharS) == 0))
                 {
-                    num3 = 1;
+                    retVal = 1;
                 }
                 Marshal.FreeHGlobal((IntPtr) pCharS);
             }
-            return num3;
+            return retVal;
         }
 
         public static unsafe void stringToChars(string sManagedString, sbyte* pCharC, int size)
