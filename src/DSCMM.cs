@@ -52,12 +52,11 @@ namespace CmnDSValueAccessCore
         {
             Monitor.Enter(this.m_myLock);
             this.kill();
-            MMTimerProc proc = this.m_SleepProc;
             if (!this.m_bTimerActive)
             {
                 this.m_PeriodMS = 1;
                 timeBeginPeriod(1);
-                this.m_idEvent = timeSetEvent(1, 1, proc, 0, 1);
+                this.m_idEvent = timeSetEvent(1, 1, this.m_SleepProc, 0, 1);
                 this.m_bTimerActive = true;
             }
             Monitor.Exit(this.m_myLock);
@@ -119,10 +118,9 @@ namespace CmnDSValueAccessCore
         private void MMSleepProc(uint timerid, uint msg, IntPtr user, uint dw1, uint dw2)
         {
             Monitor.Enter(this.m_myLock);
-            uint num = this.m_SleepTimerMS;
-            if (num > 0)
+            if (this.m_SleepTimerMS > 0)
             {
-                this.m_SleepTimerMS = num - 1;
+                this.m_SleepTimerMS--;
             }
             else if (this.m_bSleepActive)
             {
