@@ -49,12 +49,12 @@ namespace CmnDSValueAccessCore
         /// <param name="_hwTime">FlxTp frame hardware timestamp.</param>
         /// <param name="packets">The packets.</param>
         /// <param name="packet">The packet.</param>
-        /// <param name="words__">The words.</param>
+        /// <param name="words">The words.</param>
         /// <param name="startPos">Starting position in data array.</param>
         /// <param name="tpFrameBytes">List of frame bytes.</param>
         /// <returns>Return true if successful otherwise false.</returns>
         [return: MarshalAs(UnmanagedType.U1)]
-        public virtual bool SetContents(double _hwTime, int packets, int packet, int words__, int startPos, List<byte> tpFrameBytes)
+        public virtual bool SetContents(double _hwTime, int packets, int packet, int words, int startPos, List<byte> tpFrameBytes)
         {
             IFlxFrame flxFrame;
             int pos;
@@ -88,23 +88,22 @@ namespace CmnDSValueAccessCore
             flxFrame.FrameType = eBusFrameType.FLX_DATA;
 
             // torneTec FlexRay frame handling.
-            byte u8Temp = (byte)((tpFrameBytes[startPos] & 0x04) != 0 ? 1 : 0);
-            flxFrame.IsMessageStatusSupported = u8Temp != 0;
-            if (flxFrame.IsMessageStatusSupported == true)
+            flxFrame.IsMessageStatusSupported = (tpFrameBytes[startPos] & 0x04) != 0;
+            if (flxFrame.IsMessageStatusSupported)
             {
-                if ((byte)((tpFrameBytes[startPos] & 0x08) != 0 ? 1 : 0) != 0)
+                if ((tpFrameBytes[startPos] & 0x08) != 0)
                 {
                     flxFrame.MessageStatus = eMessageStatus.SlotBoundaryViolation;
                 }
-                else if ((byte)((tpFrameBytes[startPos] & 0x10) != 0 ? 1 : 0) != 0)
+                else if ((tpFrameBytes[startPos] & 0x10) != 0)
                 {
                     flxFrame.MessageStatus = eMessageStatus.ContentError;
                 }
-                else if ((byte)((tpFrameBytes[startPos] & 0x20) != 0 ? 1 : 0) != 0)
+                else if ((tpFrameBytes[startPos] & 0x20) != 0)
                 {
                     flxFrame.MessageStatus = eMessageStatus.SyntaxError;
                 }
-                else if ((byte)((tpFrameBytes[startPos] & 0x40) != 0 ? 1 : 0) != 0)
+                else if ((tpFrameBytes[startPos] & 0x40) != 0)
                 {
                     flxFrame.MessageStatus = eMessageStatus.EmptySlot;
                 }
@@ -117,11 +116,10 @@ namespace CmnDSValueAccessCore
             flxFrame.BusID = tpFrameBytes[startPos + 1];
 
             // torneTec FlexRay frame handling.
-            byte u8 = (byte)(~((uint)tpFrameBytes[startPos + 2]) & 0x01u);
-            flxFrame.IsChannelA = u8 != 0;
+            flxFrame.IsChannelA = (tpFrameBytes[startPos + 2] & 0x01) == 0;
 
             // torneTec FlexRay frame handling.
-            if ((byte)((tpFrameBytes[startPos + 2] & 0x02) != 0 ? 1 : 0) != 0)
+            if ((tpFrameBytes[startPos + 2] & 0x02) != 0)
             {
                 flxFrame.Direction = eDirection.TX;
             }
@@ -138,31 +136,26 @@ namespace CmnDSValueAccessCore
             }
 
             // Application timestamp.
-            flxFrame.ApplicationTimestamp = (BitConverter.ToDouble(arrU8, 0));
+            flxFrame.ApplicationTimestamp = BitConverter.ToDouble(arrU8, 0);
 
             // Byte 11 in message buffer contains indicator flags.
-            u8 = (byte)((tpFrameBytes[startPos + 11] & 0x02) != 0 ? 1 : 0);
-            flxFrame.IsPayloadPreambleSet = u8 != 0;
+            flxFrame.IsPayloadPreambleSet = (tpFrameBytes[startPos + 11] & 0x02) != 0;
 
             // This frame is a FlexRay NULL frame.
-            u8 = (byte)((tpFrameBytes[startPos + 11] & 0x04) != 0 ? 1 : 0);
-            flxFrame.IsNullFrame = u8 != 0;
+            flxFrame.IsNullFrame = (tpFrameBytes[startPos + 11] & 0x04) != 0;
            
             // This frame is a FlexRay sync frame.
-            u8 = (byte)((tpFrameBytes[startPos + 11] & 0x08) != 0 ? 1 : 0);
-            flxFrame.IsSyncFrame = u8 != 0;
+            flxFrame.IsSyncFrame = (tpFrameBytes[startPos + 11] & 0x08) != 0;
 
             // This frame is a FlexRay startup frame.
-            u8 = (byte)((tpFrameBytes[startPos + 11] & 0x10) != 0 ? 1 : 0);
-            flxFrame.IsStartupFrame = u8 != 0;
+            flxFrame.IsStartupFrame = (tpFrameBytes[startPos + 11] & 0x10) != 0;
 
             pos = startPos + 11;
 
             // Upper three bits in message buffer contain the remaining bits of the FlexRay frame ID.
-            ushort frameID = 0;
             byte firstBits = (byte)(tpFrameBytes[pos] >> 5);
             byte secondBits = tpFrameBytes[pos + 1];
-            frameID = (ushort)((secondBits << 3) + firstBits);
+            ushort frameID = (ushort)((secondBits << 3) + firstBits);
 
             // FlexRay frame total 11 bit ID from message buffer.
             flxFrame.FrameID = frameID;
@@ -170,11 +163,10 @@ namespace CmnDSValueAccessCore
             // Data length code payload.
             flxFrame.DLC = actuallyAllocatedDataLen;
 
-            byte isbbits = (byte)(tpFrameBytes[pos + 2] >> 7);
+            byte thirdBits = (byte)(tpFrameBytes[pos + 2] >> 7);
             byte fourthBits = tpFrameBytes[pos + 3];
             byte fifthBits = (byte)(tpFrameBytes[pos + 4] & 0x03);
-            ushort lowCrc = (ushort)((fifthBits << 9) + (fourthBits << 1) + (isbbits));
-            flxFrame.HeaderCRC = lowCrc;
+            flxFrame.HeaderCRC = (ushort)((fifthBits << 9) + (fourthBits << 1) + thirdBits);
 
             // FlexRay frame cycle count from message buffer.
             flxFrame.CycleCount = (byte)(tpFrameBytes[pos + 4] >> 2);
