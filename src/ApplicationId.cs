@@ -141,44 +141,33 @@ namespace CmnDSValueAccessCore
         
         private unsafe void SetupLPWStrings()
         {
-            void* ptr_ExtStringObj;
-            void* ipPtr;
-            void* sdfPathPtr;
-
-            ipPtr = (void*)Marshal.AllocHGlobal(StrLength * 2);
-            LPWSTRBoardOrIP = (char*)ipPtr;
+            LPWSTRBoardOrIP = (char*)Marshal.AllocHGlobal(StrLength * 2);
             marshalStringToLPWSTR(boardOrIP, LPWSTRBoardOrIP, StrLength);
 
             LPWSTRMemberApplicationName = (char*)Marshal.AllocHGlobal(StrLength * 2);
 
-            sdfPathPtr = (void*)Marshal.AllocHGlobal(StrLength * 2);
-            LPWSTRSdfFilePath = (char*)sdfPathPtr;
+            LPWSTRSdfFilePath = (char*)Marshal.AllocHGlobal(StrLength * 2);
             marshalStringToLPWSTR(sdfFilePath, LPWSTRSdfFilePath, StrLength);
 
-            ptr_ExtStringObj = (void*)Marshal.AllocHGlobal(StrLength * 2);
-            LPWSTRApplicationUUID = (char*)ptr_ExtStringObj;
+            LPWSTRApplicationUUID = (char*)Marshal.AllocHGlobal(StrLength * 2);
             marshalStringToLPWSTR(applicationUUID, LPWSTRApplicationUUID, StrLength);
         }
 
         private unsafe int marshalStringToLPCSTR(String sManagedString, sbyte* pCharC, int size)
         {
             int Retval = 0;
-            sbyte* pAnsiString;
-
-            IntPtr pNativeAnsi = Marshal.StringToHGlobalAnsi(sManagedString);
-            pAnsiString = (sbyte*)pNativeAnsi.ToPointer();
-            if (0 != (long)pAnsiString)
+            sbyte* pAnsiString = (sbyte*)Marshal.StringToHGlobalAnsi(sManagedString).ToPointer();
+            if (null != pAnsiString)
             {
                 sbyte* pTmpString = pAnsiString;
-                while (0 != (int)(*pTmpString))
+                while (0 != *pTmpString)
                 {
                     pTmpString++;
                 }
-                int deletableWStringSize = (int)((pTmpString - pAnsiString) + 1);
-                if ((0 != (long)pCharC) && (size > 0) && (size >= deletableWStringSize))
+                int ansiStringSize = (int)((pTmpString - pAnsiString) + 1);
+                if ((null != pCharC) && (size > 0) && (size >= ansiStringSize))
                 {
-                    int ret = strcpy_s(pCharC, new UIntPtr((uint)deletableWStringSize), pAnsiString);
-                    if (0 == ret)
+                    if (0 == strcpy_s(pCharC, new UIntPtr((uint)ansiStringSize), pAnsiString))
                     {
                         Retval = 1;
                     }
@@ -191,7 +180,7 @@ namespace CmnDSValueAccessCore
         private unsafe int marshalStringToLPWSTR(String sManagedString, char* pWChar, int size)
         {
             int Retval = 0;
-            if ((null != sManagedString) && (0 != (long)pWChar) && (size > sManagedString.Length))
+            if ((null != sManagedString) && (null != pWChar) && (size > sManagedString.Length))
             {
                 sManagedString.AsSpan().CopyTo(new Span<char>(pWChar, size));
                 pWChar[sManagedString.Length] = '\0';
