@@ -284,37 +284,37 @@ namespace CmnDSValueAccessCore
                 case eBusType.LIN:
                     {
                         // add some LIN frames
-                        ILinFrame ldf = new DSCLinFrame(8);
-                        ldf.FrameType = eBusFrameType.LIN_DATA;
+                        ILinFrame linFrame = new DSCLinFrame(8);
+                        linFrame.FrameType = eBusFrameType.LIN_DATA;
                         for (uint i = 1234; i > 0; i--)
                         {
                             time += 0.001;
-                            ldf.ApplicationTimestamp = time;
-                            hMonitoringData[0].EnqueueLinFrame(ldf);
+                            linFrame.ApplicationTimestamp = time;
+                            hMonitoringData[0].EnqueueLinFrame(linFrame);
                         }
                         break;
                     }
 
                 case eBusType.FLX:
                     {
-                        IFlxFrame ccFr = new DSCFlxFrame(254);
-                        ccFr.FrameType = eBusFrameType.FLX_DATA;
+                        IFlxFrame flxFrame = new DSCFlxFrame(254);
+                        flxFrame.FrameType = eBusFrameType.FLX_DATA;
                         for (uint i = 0; i < 254; i++)
                         {
                             time += 0.001;
-                            ccFr.ApplicationTimestamp = time;
-                            ccFr.BusID = i & 0x03;
-                            ccFr.FrameID = (int)i;
-                            ccFr.DLC = (ushort)i;
+                            flxFrame.ApplicationTimestamp = time;
+                            flxFrame.BusID = i & 0x03;
+                            flxFrame.FrameID = (int)i;
+                            flxFrame.DLC = (ushort)i;
 
-                            ccFr.IsMessageStatusSupported = true;
-                            ccFr.MessageStatus = eMessageStatus.SyntaxError;
-                            ccFr.IsSyncFrame = true;
-                            ccFr.CycleCount = (byte)(i & 0x3F);
-                            ccFr.HeaderCRC = 33;
-                            for (int k = 0; k < ccFr.DLC; k++)
-                                ccFr.Payload[k] = (byte)k;
-                            hMonitoringData[0].EnqueueFlxFrame(ccFr);
+                            flxFrame.IsMessageStatusSupported = true;
+                            flxFrame.MessageStatus = eMessageStatus.SyntaxError;
+                            flxFrame.IsSyncFrame = true;
+                            flxFrame.CycleCount = (byte)(i & 0x3F);
+                            flxFrame.HeaderCRC = 33;
+                            for (int k = 0; k < flxFrame.DLC; k++)
+                                flxFrame.Payload[k] = (byte)k;
+                            hMonitoringData[0].EnqueueFlxFrame(flxFrame);
                         }
                         break;
                     }
