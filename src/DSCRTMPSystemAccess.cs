@@ -40,7 +40,7 @@ namespace CmnDSValueAccessCore
         }
 
         /// <summary>
-        ///初始化类 <see cref="DSCRTMPSystemAccess"/> class.
+        /// Initializes a new instance of the <see cref="DSCRTMPSystemAccess"/> class.
         /// </summary>
         public DSCRTMPSystemAccess()
         {
@@ -362,9 +362,9 @@ namespace CmnDSValueAccessCore
             if (lTaskIndex < 0)
             {
                 int iSum = 0;
-                foreach (IRTSystemAccess rtSystemWithAccessCapture in m_rtSystemAccessWithCaptureDict.Values)
+                foreach (IRTSystemAccess rtSystemAccessWithCapture in m_rtSystemAccessWithCaptureDict.Values)
                 {
-                    iSum += rtSystemWithAccessCapture.stopCANorLINCapture(null, -1);
+                    iSum += rtSystemAccessWithCapture.stopCANorLINCapture(null, -1);
                 }
                 
                 if (iSum > 0)
