@@ -304,16 +304,16 @@ namespace CmnDSValueAccessCore
                 case eBusType.LIN:
                     {
                         uint receivedFrameCount = 0;
-                        ILinFrame[] receivedCanFrames = linAdapter.linRx(ref receivedFrameCount);
+                        ILinFrame[] receivedLinFrames = linAdapter.linRx(ref receivedFrameCount);
                         if (receivedFrameCount > 0)
                         {
-                            hMonitoringData[0].TApp0 = receivedCanFrames[0].ApplicationTimestamp;
-                            hMonitoringData[0].TAppMinusTHWSample = receivedCanFrames[0].ApplicationTimestamp - m_PerfTimer.NowHighResSeconds();
+                            hMonitoringData[0].TApp0 = receivedLinFrames[0].ApplicationTimestamp;
+                            hMonitoringData[0].TAppMinusTHWSample = receivedLinFrames[0].ApplicationTimestamp - m_PerfTimer.NowHighResSeconds();
                         }
                         for (uint rData = 0; rData < receivedFrameCount; rData++)
                         {
                             hMonitoringData[0].EnqueueLinDeviceFrame(
-                                receivedCanFrames[rData]);
+                                receivedLinFrames[rData]);
                         }
                         break;
                     }
