@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CmnDSBaseInterfaces = CmnDSValueAccessCore;
 
 namespace CmnDSValueAccessCore
 {
@@ -363,110 +362,110 @@ namespace CmnDSValueAccessCore
         {
             return true;
         }  
-        public virtual int writeByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
-        public virtual int readByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
-        public virtual int writeUINT8ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
-        {
-            return 1;
-        }
-
-        public virtual int writeUINT16ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeUINT8ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeUINT32ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeUINT16ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeUINT64ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeUINT32ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeINT8ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeUINT64ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeINT16ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeINT8ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeINT32ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeINT16ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeINT64ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeINT32ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeFLOAT32ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeINT64ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int writeFLOAT64ByAddr(CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int writeFLOAT32ByAddr(IVariableAddrInfo vAddrInfo)
+        {
+            return 1;
+        }
+
+        public virtual int writeFLOAT64ByAddr(IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
  
-        public virtual int readUINT8ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readUINT8ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readUINT16ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readUINT16ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readUINT32ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readUINT32ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readUINT64ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readUINT64ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readINT8ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readINT8ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readINT16ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readINT16ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readINT32ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readINT32ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readINT64ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readINT64ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readFLOAT32ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readFLOAT32ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
 
-        public virtual int readFLOAT64ByAddr(ref CmnDSBaseInterfaces.IVariableAddrInfo vAddrInfo)
+        public virtual int readFLOAT64ByAddr(ref IVariableAddrInfo vAddrInfo)
         {
             return 1;
         }
