@@ -17,12 +17,12 @@ namespace CmnDSValueAccessCore
 
         public int isActiveCANorLINCapture()
         {
-            return (2 == m_iCapState) ? 1 : 0;
+            return (s_icDTACaptureActiveState == m_iCapState) ? 1 : 0;
         }
 
         public int isPreparedCANorLINCapture()
         {
-            return (1 == m_iCapState) ? 1 : 0;
+            return (s_icDTACapturePreparedState == m_iCapState) ? 1 : 0;
         }
     }
 }

@@ -130,7 +130,7 @@ namespace CmnDSValueAccessCore
 
             LazyInitCheck();
             
-            if (0==(Int64)m_pDTAAppl || 0 == m_iState)
+            if (null == m_pDTAAppl || s_icInitState == m_iState)
             {
                 string sReason = "prepareCANorLINBusCapture::Null pointer/init state";
                 diagnosticOutput("Error: " + sReason, 0);
@@ -150,7 +150,7 @@ namespace CmnDSValueAccessCore
 
         public virtual unsafe int startCANorLINBusCapture(string sBoardName, int lServiceId, IBusMonitoringData[] hMonitoringData)  
         {
-            if (0 == (Int64)m_pDTAAppl || 0 == m_iState)
+            if (null == m_pDTAAppl || s_icInitState == m_iState)
             {
                 const string sReason = "startCapture::Null pointer";
                 diagnosticOutput("Error: " + sReason, 0);
@@ -168,7 +168,7 @@ namespace CmnDSValueAccessCore
 
         public virtual unsafe int stopCANorLINCapture(string sBoardName, int lServiceId)
         {
-            if (0 == (Int64)m_pDTAAppl || 0 == m_iState)
+            if (null == m_pDTAAppl || s_icInitState == m_iState)
             {
                 const string sReason = "stopCANorLINCapture::Null pointer/init state";
                 diagnosticOutput("Error: " + sReason, 0);
@@ -203,7 +203,7 @@ namespace CmnDSValueAccessCore
 
         public virtual unsafe int getCANorLINCapture(string sBoardName, int lServiceId, IBusMonitoringData[] hMonitoringData) 
         {
-            if (0 == (Int64)m_pDTAAppl || 0 == m_iState)
+            if (null == m_pDTAAppl || s_icInitState == m_iState)
             {
                 string sReason = "getCapture:: Null pointer";
                 diagnosticOutput("Error: " + sReason, 0);

@@ -30,7 +30,7 @@ namespace CmnDSValueAccessCore
         /// </summary>
         private unsafe void cleanup()
         {
-            if (0 != (Int64)m_pDTAAppl)
+            if (null != m_pDTAAppl)
             {
                 foreach (DSCCapture dscCapture in m_CaptureDict.Values)
                 {
@@ -89,7 +89,7 @@ namespace CmnDSValueAccessCore
         public virtual unsafe bool getHostAndTargetTime(ref long hostTime, ref long targetTime, ref long latency)
         {
             LazyInitCheck();
-            if (0 != hasError(0 == (Int64)m_pDTAAppl, 0, "getHostAndTargetTime::Not connected."))
+            if (0 != hasError(null == m_pDTAAppl, 0, "getHostAndTargetTime::Not connected."))
             {
                 return false;
             }
@@ -121,7 +121,7 @@ namespace CmnDSValueAccessCore
         private unsafe int readVariable(ref IVariableAddrInfo vAddrInfo, BaseType dataType)
         {
             LazyInitCheck();
-            if (0 != hasError(0 == (Int64)m_pDTAAppl, 0, "readByAddr::Not connected."))
+            if (0 != hasError(null == m_pDTAAppl, 0, "readByAddr::Not connected."))
             {
                 return 0;
             }
@@ -152,7 +152,7 @@ namespace CmnDSValueAccessCore
         private unsafe int writeVariable(IVariableAddrInfo vAddrInfo, BaseType dataType)
         {
             LazyInitCheck();
-            if (0 != hasError(0 == (Int64)m_pDTAAppl, 0, "writeByAddr::Not connected."))
+            if (0 != hasError(null == m_pDTAAppl, 0, "writeByAddr::Not connected."))
             {
                 return 0;
             }
