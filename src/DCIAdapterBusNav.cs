@@ -9,7 +9,7 @@ namespace CmnDSValueAccessCore
 {
 	unsafe public partial class DCIAdapterBusNav : IDCIAdapterBusNav, IDisposable
 	{
-		private DSCDCIAdapter* m_ad = (DSCDCIAdapter*)(0);
+		private DSCDCIAdapter* m_ad = null;
 		private int m_pass = 0;
 		private int m_numPasses = 1;
 		private double m_duration = 1.0e99;
@@ -31,7 +31,7 @@ namespace CmnDSValueAccessCore
 		private CPrecisionTimer timer = new CPrecisionTimer();
 		private object m_myLock = null;
 
-		private ICanFrame[] frameArray = new ICanFrame[32768];
+		private ICanFrame[] frameArray = new ICanFrame[DSCDCIAdapter.MaxMessages];
 		private SynchronizationContext m_syncContext = SynchronizationContext.Current;
 		private IBusNavNotification m_client = null;
 
@@ -42,7 +42,7 @@ namespace CmnDSValueAccessCore
 
 			try
 			{
-				if(ad != (DSCDCIAdapter*)(0))
+				if(ad != null)
 				{
 					ad->Canif_name_init(DSTEnumCanIfTypeTag.DSKTUnknown, ulHwSerialNumber, ulBaudrate, 0/*hw channel*/, 0, ulControllerIndex);
 				}
@@ -74,10 +74,10 @@ namespace CmnDSValueAccessCore
 
 		private void releaseAdapterOnFinalize()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				m_ad->onlineState(false);
-				if(m_ad != (DSCDCIAdapter*)(0))
+				if(m_ad != null)
 				{
 					m_ad->onlineState(false);
 					Marshal.FreeHGlobal((IntPtr)m_ad);
@@ -87,10 +87,10 @@ namespace CmnDSValueAccessCore
 
 		private void releaseAdapter()
 		{
-			if (m_ad != (DSCDCIAdapter*)(0))
+			if (m_ad != null)
 			{
 				m_ad->onlineState(false);
-				if (m_ad != (DSCDCIAdapter*)(0))
+				if (m_ad != null)
 				{
 					m_ad->onlineState(false);
 					Marshal.FreeHGlobal((IntPtr)m_ad);
@@ -101,7 +101,7 @@ namespace CmnDSValueAccessCore
 		[return: MarshalAs(UnmanagedType.U1)]
 		virtual public bool isOnline()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->isOnline();
 			}
@@ -111,7 +111,7 @@ namespace CmnDSValueAccessCore
 		virtual public void goOffline()
 		{
 			this.stopReplay();
-			if (m_ad != (DSCDCIAdapter*)(0))
+			if (m_ad != null)
 			{
 				m_ad->onlineState(false);
 			}
@@ -124,7 +124,7 @@ namespace CmnDSValueAccessCore
 
 		virtual public uint getUsedHwSerialNumber()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_hwSerialNumber;
 			}
@@ -133,7 +133,7 @@ namespace CmnDSValueAccessCore
 
 		virtual public uint getUsedBaudrate()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_baudrate;
 			}
@@ -142,7 +142,7 @@ namespace CmnDSValueAccessCore
 
 		virtual public uint getUsedControllerIndex()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_controllerIndex;
 			}
@@ -162,7 +162,7 @@ namespace CmnDSValueAccessCore
 		[return: MarshalAs(UnmanagedType.U1)]
 		virtual unsafe public bool flushReceiveQueue()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->isOnline() && 0 == m_ad->FlushReceiveQueue();
 			}
@@ -171,7 +171,7 @@ namespace CmnDSValueAccessCore
 
 		unsafe virtual public uint NumTxErrors()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_numTxErrors;
 			}
@@ -179,7 +179,7 @@ namespace CmnDSValueAccessCore
 		}
 		unsafe virtual public uint NumRxErrors()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_numRxErrors;
 			}
@@ -187,7 +187,7 @@ namespace CmnDSValueAccessCore
 		}
 		unsafe virtual public uint NumRxErrorFrames()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_numErrorFrames;
 			}
@@ -195,7 +195,7 @@ namespace CmnDSValueAccessCore
 		}
 		unsafe virtual public uint NumTx()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_numTx;
 			}
@@ -203,7 +203,7 @@ namespace CmnDSValueAccessCore
 		}
 		unsafe virtual public uint NumRx()
 		{
-			if(m_ad != (DSCDCIAdapter*)(0))
+			if(m_ad != null)
 			{
 				return m_ad->m_numRx;
 			}
@@ -406,7 +406,7 @@ namespace CmnDSValueAccessCore
 		{
 			DCIAdapterBusNav me = (DCIAdapterBusNav)obj;
 			uint msg_counter = 0;
-			ICanFrame bfCf = new DSCCanFrame(8);
+			ICanFrame canFrame = new DSCCanFrame(8);
 			MMSleeper sleeper = new MMSleeper();
 			bool isMonitor = ("Monitor" == Thread.CurrentThread.Name);
 
@@ -415,7 +415,7 @@ namespace CmnDSValueAccessCore
 				me.m_pass = 1;
 				double timeOffset = me.getTargetTime();
 				double timerPeriod = 0;
-				double dequeueTimeStamp1 = -1;
+				double passStartTimeStamp = -1;
 				double dequeueTimeOffset = -1;
 
 				if(isMonitor)
@@ -428,17 +428,17 @@ namespace CmnDSValueAccessCore
 					me.m_replayActiveTime = 0;
 					timerPeriod = me.replayTimerResolutionMS/1000.0;
 
-					dequeueTimeStamp1 = me.m_replayBuffer.DequeueTimeStamp;
+					passStartTimeStamp = me.m_replayBuffer.DequeueTimeStamp;
 					me.m_ReplayConditionsValid = false;
 					me.m_tReplayRT0 = timeOffset;
-					dequeueTimeOffset = timerPeriod * 0.25 + dequeueTimeStamp1;
+					dequeueTimeOffset = timerPeriod * 0.25 + passStartTimeStamp;
 				}
 
 				double next_wake_time = (timerPeriod + timeOffset);
 
 				msg_counter = 0;
 				double rt1 = 0;
-				double m_orig_trate0 = (((double)(0)) * timerPeriod);
+				double tickTime = 0;
 				int timerFireTime = 0;
 				int pass=0;
 
@@ -465,8 +465,8 @@ namespace CmnDSValueAccessCore
 
 						for (uint idx=0; idx<ulReceived_items; idx++)
 						{
-							bfCf = framesRx[idx];
-							if (!me.m_monitorBuffer.EnqueueBusFrame(bfCf))
+							canFrame = framesRx[idx];
+							if (!me.m_monitorBuffer.EnqueueBusFrame(canFrame))
 							{
 								throw new System.Exception("Enqueue bus frame failed.");
 							}
@@ -498,9 +498,9 @@ namespace CmnDSValueAccessCore
 								{
 									me.m_pass = pass + 1;
 									me.m_replayBuffer.ResetReadPos();
-									dequeueTimeStamp1 = me.m_replayBuffer.DequeueTimeStamp;
-									dequeueTimeStamp1 = dequeueTimeStamp1 - m_orig_trate0;
-									dequeueTimeOffset = m_orig_trate0 + dequeueTimeStamp1 + timerPeriod*0.25;
+									passStartTimeStamp = me.m_replayBuffer.DequeueTimeStamp;
+									passStartTimeStamp = passStartTimeStamp - tickTime;
+									dequeueTimeOffset = tickTime + passStartTimeStamp + timerPeriod*0.25;
 								}
 								else
 								{
@@ -518,10 +518,10 @@ namespace CmnDSValueAccessCore
 
 							me.m_replayActiveTime = rt1;
 							// fire mp messages from ringbuffer
-							while (me.m_replayBuffer.DequeueTimeStamp < dequeueTimeOffset && me.m_replayBuffer.DequeueBusFrame(bfCf))
+							while (me.m_replayBuffer.DequeueTimeStamp < dequeueTimeOffset && me.m_replayBuffer.DequeueBusFrame(canFrame))
 							{
                                 // Replay candata only.
-                                if (!(bfCf.FrameType == eBusFrameType.CAN_STD || bfCf.FrameType == eBusFrameType.CAN_EXT))
+                                if (!(canFrame.FrameType == eBusFrameType.CAN_STD || canFrame.FrameType == eBusFrameType.CAN_EXT))
                                 {
                                     continue;
                                 }
@@ -542,7 +542,7 @@ namespace CmnDSValueAccessCore
 								}
 
 								// Read CAN frames from ring buffer and sent them to the adapter.
-								if (me.canTx(bfCf))
+								if (me.canTx(canFrame))
                                 {
                                     txcounter++;
 								}
@@ -554,9 +554,9 @@ namespace CmnDSValueAccessCore
 					// A Frame of replaytime t is valid although within replaytime t at timerPeriod*0.25 before replay of the frame.	
 					rt1 = me.getTargetTime() - timeOffset;
 					msg_counter++;
-					m_orig_trate0 = ((double)(msg_counter)) * timerPeriod;
-					dequeueTimeOffset = m_orig_trate0 + dequeueTimeStamp1 + timerPeriod*0.25;
-					next_wake_time = m_orig_trate0 + timeOffset;
+					tickTime = msg_counter * timerPeriod;
+					dequeueTimeOffset = tickTime + passStartTimeStamp + timerPeriod*0.25;
+					next_wake_time = tickTime + timeOffset;
 					timerFireTime = (int)((next_wake_time-me.getTargetTime())*1000.0);
 					if (timerFireTime > 0)
 					{
@@ -585,14 +585,14 @@ namespace CmnDSValueAccessCore
 			{
 				this.stopReplay();
 				this.stopMonitoring();
-				if(m_ad != (DSCDCIAdapter*)(0))
+				if(m_ad != null)
 				{
 					m_ad->onlineState(false);
-					if(m_ad != (DSCDCIAdapter*)(0))
+					if(m_ad != null)
 					{
 						m_ad->onlineState(false);
 						Marshal.FreeHGlobal((IntPtr)m_ad);
-						m_ad = (DSCDCIAdapter*)(0);
+						m_ad = null;
 					}
 				}
 			}
