@@ -9,7 +9,7 @@ namespace CmnDSValueAccessCore
 {
     unsafe public partial class LINAdapterBusNav : ILINAdapterBusNav, IDisposable
     {
-        private DSCLINAdapter* m_ad = (DSCLINAdapter*)(0);
+        private DSCLINAdapter* m_ad = null;
 
         private bool m_MonitorThreadOn = false;
         private int monitorTimerResolutionMS = 0;
@@ -19,16 +19,16 @@ namespace CmnDSValueAccessCore
         private CPrecisionTimer timer = new CPrecisionTimer();
         private object m_myLock = null;
 
-        private ILinFrame[] frameArray = new ILinFrame[32768];
+        private ILinFrame[] frameArray = new ILinFrame[DSCLINAdapter.MaxFrames];
         
         public LINAdapterBusNav(uint ulHwSerialNumber, uint ulControllerIndex, uint ulBaudrate, int linProtocolMajorVers, int linProtocolMinorVers)
         {
             DSCLINAdapter* ad = (DSCLINAdapter*)Marshal.AllocHGlobal(sizeof(DSCLINAdapter));
-            DSCLINAdapter* initialized = (DSCLINAdapter*)(0);
+            DSCLINAdapter* initialized = null;
             bool constructed = false;
             try
             {
-                if (ad != (DSCLINAdapter*)(0))
+                if (ad != null)
                 {
                     initialized = ad->Linif_name_init(ulHwSerialNumber, ulControllerIndex, ulBaudrate, linProtocolMajorVers, linProtocolMinorVers);
                 }
@@ -54,10 +54,10 @@ namespace CmnDSValueAccessCore
 
         private void releaseAdapterOnFinalize()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 m_ad->onlineState(false);
-                if (m_ad != (DSCLINAdapter*)(0))
+                if (m_ad != null)
                 {
                     m_ad->onlineState(false);
                     Marshal.FreeHGlobal((IntPtr)m_ad);
@@ -67,10 +67,10 @@ namespace CmnDSValueAccessCore
 
         private void releaseAdapter()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 m_ad->onlineState(false);
-                if (m_ad != (DSCLINAdapter*)(0))
+                if (m_ad != null)
                 {
                     m_ad->onlineState(false);
                     Marshal.FreeHGlobal((IntPtr)m_ad);
@@ -81,7 +81,7 @@ namespace CmnDSValueAccessCore
         [return: MarshalAs(UnmanagedType.U1)]
         virtual public bool isOnline()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 return m_ad->isOnline();
             }
@@ -104,7 +104,7 @@ namespace CmnDSValueAccessCore
 
         virtual public uint getUsedHwSerialNumber()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 return m_ad->m_hwSerialNumber;
             }
@@ -113,7 +113,7 @@ namespace CmnDSValueAccessCore
 
         virtual public uint getUsedBaudrate()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 return m_ad->m_baudrate;
             }
@@ -122,7 +122,7 @@ namespace CmnDSValueAccessCore
 
         virtual public uint getUsedControllerIndex()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 return m_ad->m_controllerIndex;
             }
@@ -131,7 +131,7 @@ namespace CmnDSValueAccessCore
 
         unsafe virtual public uint NumRxErrors()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 return m_ad->m_numRxErrors;
             }
@@ -140,7 +140,7 @@ namespace CmnDSValueAccessCore
 
         unsafe virtual public uint NumRx()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 return m_ad->m_numRx;
             }
@@ -150,7 +150,7 @@ namespace CmnDSValueAccessCore
         [return: MarshalAs(UnmanagedType.U1)]
         virtual unsafe public bool flushReceiveQueue()
         {
-            if (m_ad != (DSCLINAdapter*)(0))
+            if (m_ad != null)
             {
                 if (m_ad->isOnline())
                 {
@@ -225,7 +225,7 @@ namespace CmnDSValueAccessCore
         {
             LINAdapterBusNav me = (LINAdapterBusNav)obj;
             uint msg_counter = 0;
-            ILinFrame bfLf = new DSCLinFrame(8);
+            ILinFrame linFrame = new DSCLinFrame(8);
             MMSleeper sleeper = new MMSleeper();
             bool isMonitor = ("Monitor" == Thread.CurrentThread.Name);
 
@@ -265,9 +265,9 @@ namespace CmnDSValueAccessCore
 
                             for (uint idx = 0; idx < ulReceived_items; idx++)
                             {
-                                bfLf = framesRx[idx];
+                                linFrame = framesRx[idx];
 
-                                if (!me.m_monitorBuffer.EnqueueBusFrame(bfLf))
+                                if (!me.m_monitorBuffer.EnqueueBusFrame(linFrame))
                                 {
                                     throw new System.Exception("Enqueue bus frame failed.");
                                 }
@@ -281,7 +281,7 @@ namespace CmnDSValueAccessCore
                         rt1 = me.getTargetTime() - timeOffset;
                         msg_counter++;
 
-                        next_wake_time = ((double)(msg_counter)) * timerPeriod + timeOffset;
+                        next_wake_time = msg_counter * timerPeriod + timeOffset;
 
                         timerFireTime = (int)((next_wake_time - me.getTargetTime()) * 1000.0);
                         if (timerFireTime > 0)
@@ -304,14 +304,14 @@ namespace CmnDSValueAccessCore
             if (disposing)
             {
                 this.stopMonitoring();
-                if (m_ad != (DSCLINAdapter*)(0))
+                if (m_ad != null)
                 {
                     m_ad->onlineState(false);
-                    if (m_ad != (DSCLINAdapter*)(0))
+                    if (m_ad != null)
                     {
                         m_ad->onlineState(false);
                         Marshal.FreeHGlobal((IntPtr)m_ad);
-                        m_ad = (DSCLINAdapter*)(0);
+                        m_ad = null;
                     }
                 }
             }
