@@ -226,19 +226,18 @@ namespace CmnDSValueAccessCore
             FLXAdapterBusNav thisInstance = (FLXAdapterBusNav)obj;
             IFlxFrame rcvframe = new DSCFlxFrame(254);
 
-            bool isNamedThread = (System.Threading.Thread.CurrentThread.Name == "Monitor");
+            bool isMonitor = (System.Threading.Thread.CurrentThread.Name == "Monitor");
 
-            if (isNamedThread)
+            if (isMonitor)
             {
                 try
                 {
                     double reftime = thisInstance.getTargetTime();
-                    double monitorTimerResolutionSInS = 0.0;
-                    monitorTimerResolutionSInS = thisInstance.monitorTimerResolutionMS / 1000.0;
+                    double timerPeriod = thisInstance.monitorTimerResolutionMS / 1000.0;
                     double lasttimeDiff = 0.0;
-                    double timenow = reftime + monitorTimerResolutionSInS;
+                    double timenow = reftime + timerPeriod;
                     uint BusCounter = 0;
-                    double timeshouldbe = BusCounter * monitorTimerResolutionSInS;
+                    double timeshouldbe = BusCounter * timerPeriod;
                     int sleeptime = 0;
                     while (thisInstance.m_MonitorThreadOn)
                     {
@@ -262,7 +261,7 @@ namespace CmnDSValueAccessCore
 
                         lasttimeDiff = thisInstance.getTargetTime() - reftime;
                         BusCounter += 1;
-                        timeshouldbe = BusCounter * monitorTimerResolutionSInS;
+                        timeshouldbe = BusCounter * timerPeriod;
                         timenow = timeshouldbe + reftime;
                         sleeptime = (int)((timenow - thisInstance.getTargetTime()) * 1000.0);
                         if (sleeptime > 0)
@@ -291,7 +290,7 @@ namespace CmnDSValueAccessCore
                 if (null != m_ad)
                 {
                     Module1.DestructDSCFLXAdapter(m_ad);
-                    Module1.delete((void*)m_ad);
+                    Module1.delete(m_ad);
                     m_ad = null;
                 }
             }
@@ -300,7 +299,7 @@ namespace CmnDSValueAccessCore
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
         {
-            if (disposing == true)
+            if (disposing)
             {
                 stopMonitoring();
                 if (null != m_ad)
@@ -309,7 +308,7 @@ namespace CmnDSValueAccessCore
                     if (null != m_ad)
                     {
                         Module1.DestructDSCFLXAdapter(m_ad);
-                        Module1.delete((void*)m_ad);
+                        Module1.delete(m_ad);
                         m_ad = null;
                     }
                 }
