@@ -5,7 +5,7 @@ namespace CmnDSValueAccessCore
     using System.Collections.Generic;
 
 
-    #region CmnDSBusMonitoringData
+    #region DSCBusMonitoringData
 
     public class DSCBusMonitoringData : IBusMonitoringData
     {
@@ -198,5 +198,5 @@ namespace CmnDSValueAccessCore
         #endregion - interface implementation -
     }
 
-    #endregion CmnDSBusMonitoringData
+    #endregion DSCBusMonitoringData
 }
