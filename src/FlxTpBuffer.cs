@@ -6,7 +6,7 @@ namespace CmnDSValueAccessCore
 {
     public class FlxTpBuffer : IFlxTpBuffer
     {
-        public FlxTpBuffer() : base()
+        public FlxTpBuffer()
         {
             this.m_tpByteBuffer = new List<byte>(4320);
 

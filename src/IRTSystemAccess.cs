@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlTypes;
 using System.Runtime.InteropServices;
 using torneTec.Common.DataTypes;
 

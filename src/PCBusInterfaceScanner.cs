@@ -5,7 +5,6 @@ namespace CmnDSValueAccessCore
     public class PCBusInterfaceScanner
     {
         public PCBusInterfaceScanner()
-            : base()
         {
             this.canInterfaces = new List<IPCBusInterfaceInfo>();
             this.linInterfaces = new List<IPCBusInterfaceInfo>();
