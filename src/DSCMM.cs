@@ -65,7 +65,7 @@ namespace CmnDSValueAccessCore
         public void sleep(uint SleepTimeMS)
         {
             Monitor.Enter(this.m_myLock);
-            if (!this.m_bSleepActive)
+            if (!this.m_bSleepActive && this.m_bTimerActive)
             {
                 this.m_SleepTimerMS = SleepTimeMS;
                 this.m_bSleepActive = true;

@@ -265,6 +265,13 @@ namespace CmnDSValueAccessCore.Tests
                     sleeper.sleep(50);
                     Assert.InRange(sw.ElapsedMilliseconds, 40, 2000);
                 }
+
+                // a sleep after Dispose returns at once: no timer is left to wake it
+                MMSleeper disposed = new MMSleeper();
+                disposed.Dispose();
+                Thread late = new Thread(() => disposed.sleep(10)) { IsBackground = true };
+                late.Start();
+                Assert.True(late.Join(2000));
             })();
             // the disposed sleeper's timer must be stopped: once it is collected, its callback is gone
             GC.Collect();
