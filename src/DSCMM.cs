@@ -69,8 +69,8 @@ namespace CmnDSValueAccessCore
             {
                 this.m_SleepTimerMS = SleepTimeMS;
                 this.m_bSleepActive = true;
-                Monitor.Exit(this.m_myLock);
                 Monitor.Enter(this.m_mySleepLock);
+                Monitor.Exit(this.m_myLock);
                 Monitor.Wait(this.m_mySleepLock);
                 Monitor.Exit(this.m_mySleepLock);
                 Monitor.Enter(this.m_myLock);
