@@ -56,13 +56,13 @@ namespace CmnDSValueAccessCore
             {
                 if (eps < 0)
                 {
-                    bEqual = ((m_dValue - source.ValueDbl) < (-eps)) ? true : false;
-                    bEqual = bEqual && ((m_dValue - source.ValueDbl) > (eps)) ? true : false;
+                    bEqual = ((m_dValue - source.ValueDbl) <= (-eps)) ? true : false;
+                    bEqual = bEqual && ((m_dValue - source.ValueDbl) >= (eps)) ? true : false;
                 }
                 else
                 {
-                    bEqual = ((m_dValue - source.ValueDbl) < (eps)) ? true : false;
-                    bEqual = bEqual && ((m_dValue - source.ValueDbl) > (-eps)) ? true : false;
+                    bEqual = ((m_dValue - source.ValueDbl) <= (eps)) ? true : false;
+                    bEqual = bEqual && ((m_dValue - source.ValueDbl) >= (-eps)) ? true : false;
                 }
             }
 

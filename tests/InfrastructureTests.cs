@@ -54,6 +54,8 @@ namespace CmnDSValueAccessCore.Tests
             Assert.True(a.equalTypeAndValue(b, 0.1));
             Assert.True(a.equalTypeAndValue(b, -0.1));
             Assert.False(a.equalTypeAndValue(b, 0.01));
+            b.ValueDbl = 1.0;
+            Assert.True(a.equalTypeAndValue(b, 0));
 
             a.setType(BaseType.bsUInt32);
             b.setType(BaseType.bsPtrUInt8);
