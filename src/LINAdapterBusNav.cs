@@ -36,7 +36,7 @@ namespace CmnDSValueAccessCore
             }
             finally
             {
-                if (!constructed)
+                if (!constructed || null == initialized)
                 {
                     Marshal.FreeHGlobal((IntPtr)ad);
                 }
