@@ -2216,7 +2216,7 @@ internal partial class Module1
 							IntPtr intPtr6 = Marshal.ReAllocHGlobal(intPtr2, intPtr);
 							ptr2 = (delegate*<void>*)((nint)intPtr6.ToPointer() - (nint)ptr + (nint)ptr2);
 							ptr = (delegate*<void>*)intPtr6.ToPointer();
-							*(int*)((nint)__pexit_list_size) += 4;
+							*(int*)((nint)__pexit_list_size) += 2;
 						}
 					}
 					*(int*)((nint)ptr2) = (int)(void*)func;
