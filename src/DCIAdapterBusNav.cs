@@ -568,7 +568,7 @@ namespace CmnDSValueAccessCore
 			{
 				if (isMonitor)
 				{		
-					Debug.WriteLine("MONITOR " + "thread_func exception: " + e.Message);
+					DiagnosticOutput.DiagnosticMessage("DCIAdapterBusNav", "MONITOR " + "thread_func exception: " + e.Message, 0);
 					me.m_MonitorThreadOn = false;
 				}
 				else

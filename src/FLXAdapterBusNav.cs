@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Runtime.ExceptionServices;
-using System.Diagnostics;               //for debug outputs
 
 namespace CmnDSValueAccessCore
 {
@@ -273,7 +272,7 @@ namespace CmnDSValueAccessCore
                 }
                 catch (Exception ex)
                 {
-                    Debug.WriteLine("MONITOR thread_func exception: " + ex.Message);
+                    DiagnosticOutput.DiagnosticMessage("FLXAdapterBusNav", "MONITOR thread_func exception: " + ex.Message, 0);
                     thisInstance.m_MonitorThreadOn = false;
                 }
             }

@@ -1,7 +1,6 @@
 #define DEBUG
 using System;
 using System.Threading;
-using System.Diagnostics;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
@@ -292,7 +291,7 @@ namespace CmnDSValueAccessCore
                 }
                 catch (Exception e)
                 {
-                    Debug.WriteLine("MONITOR " + "thread_func exception: " + e.Message);
+                    DiagnosticOutput.DiagnosticMessage("LINAdapterBusNav", "MONITOR " + "thread_func exception: " + e.Message, 0);
                     me.m_MonitorThreadOn = false;
                 }
             }

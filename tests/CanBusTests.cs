@@ -140,7 +140,9 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.Equal(0x102, rb.GetCopyOfBusFrame(2).FrameID);
                 Assert.Equal(2, rb.GetCopyOfBusFrame(2).Payload[0]);
 
-                // a full buffer that refuses a frame ends the monitor, which can then start again
+                // a full buffer that refuses a frame ends the monitor, reported to the error logger; it can then start again
+                ListLogger logger = new ListLogger();
+                DiagnosticOutput.SetErrorLogger(logger);
                 DSCBusFrameRingBuffer full = new DSCBusFrameRingBuffer(1, eBusType.CAN);
                 full.AllowOverwrite = false;
                 Assert.True(b.startMonitoring(full, 1));
@@ -148,6 +150,8 @@ namespace CmnDSValueAccessCore.Tests
                 a.canTx(BusFrameTests.Can(0x104, 0, eDirection.TX, 0));
                 SlowBuffer slow = new SlowBuffer(eBusType.CAN);
                 Assert.True(WaitFor(() => b.startMonitoring(slow, 1)));
+                DiagnosticOutput.SetErrorLogger(null);
+                Assert.Equal("DCIAdapterBusNav:0:MONITOR thread_func exception: Enqueue bus frame failed.", Assert.Single(logger.Lines));
 
                 // Dispose stops the monitor before it frees the adapter
                 a.canTx(BusFrameTests.Can(0x105, 0, eDirection.TX, 0));

@@ -68,13 +68,17 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.True(nav.stopMonitoring());
                 Assert.Equal(0x31, rb.GetCopyOfBusFrame(1).FrameID);
 
-                // a full buffer that refuses a frame ends the monitor, which can then start again
+                // a full buffer that refuses a frame ends the monitor, reported to the error logger; it can then start again
+                ListLogger logger = new ListLogger();
+                DiagnosticOutput.SetErrorLogger(logger);
                 DSCBusFrameRingBuffer full = new DSCBusFrameRingBuffer(1, eBusType.LIN);
                 full.AllowOverwrite = false;
                 Assert.True(nav.startMonitoring(full, 1));
                 DSLINDriver.PutOnBus(2001, LinData(0x30, 0, 3));
                 DSLINDriver.PutOnBus(2001, LinData(0x31, 0, 4));
                 Assert.True(CanBusTests.WaitFor(() => nav.startMonitoring(rb, 1)));
+                DiagnosticOutput.SetErrorLogger(null);
+                Assert.Equal("LINAdapterBusNav:0:MONITOR thread_func exception: Enqueue bus frame failed.", Assert.Single(logger.Lines));
                 Assert.True(nav.stopMonitoring());
 
                 nav.goOffline();
@@ -155,13 +159,17 @@ namespace CmnDSValueAccessCore.Tests
                 Assert.True(nav.stopMonitoring());
                 Assert.Equal(40, rb.GetCopyOfBusFrame(0).FrameID);
 
-                // a full buffer that refuses a frame ends the monitor, which can then start again
+                // a full buffer that refuses a frame ends the monitor, reported to the error logger; it can then start again
+                ListLogger logger = new ListLogger();
+                DiagnosticOutput.SetErrorLogger(logger);
                 DSCBusFrameRingBuffer full = new DSCBusFrameRingBuffer(1, eBusType.FLX);
                 full.AllowOverwrite = false;
                 Assert.True(nav.startMonitoring(full, 1));
                 DSFLXDriver.PutOnBus("SN3001", FlxData(41, DSEFlexRayChannel.DS_FLEXRAY_CHANNEL_A, 8));
                 DSFLXDriver.PutOnBus("SN3001", FlxData(42, DSEFlexRayChannel.DS_FLEXRAY_CHANNEL_A, 8));
                 Assert.True(CanBusTests.WaitFor(() => nav.startMonitoring(rb, 1)));
+                DiagnosticOutput.SetErrorLogger(null);
+                Assert.Equal("FLXAdapterBusNav:0:MONITOR thread_func exception: Enqueue bus frame failed.", Assert.Single(logger.Lines));
                 Assert.True(nav.stopMonitoring());
 
                 nav.goOffline();
